@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class AudioReference
+{
+	public string Name;
+	public AudioClip Clip;
+}

@@ -1,0 +1,19 @@
+using System;
+using UnityEngine;
+
+
+public class ServerTime : MonoBehaviour
+{
+    private void OnGUI()
+    {
+        GUILayout.BeginArea(new Rect(Screen.width / 2 - 100, 0, 200, 30));
+
+        // Server time minus the local TickCount, in milliseconds.
+        GUILayout.Label(string.Format("Time Offset: {0}", PhotonNetwork.networkingPeer.ServerTimeInMilliSeconds - Environment.TickCount));
+        if (GUILayout.Button("fetch"))
+        {
+            PhotonNetwork.FetchServerTimestamp();
+        }
+        GUILayout.EndArea();
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class UIQuestionButton : MonoBehaviour
+{
+	public int questionID;
+}
