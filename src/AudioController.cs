@@ -20,13 +20,13 @@ public class AudioController : MonoBehaviour
 		}
 	}
 
-	public void Play(string audioName, int channel)
+	public void Play(string audioName, int channel = 0)
 	{
 		Channels[channel].audio.clip = soundsEffects.Find((AudioReference item) => item.Name == audioName).Clip;
 		Channels[channel].audio.Play();
 	}
 
-	public bool IsPlaying(string audioName, int channel)
+	public bool IsPlaying(string audioName, int channel = 0)
 	{
 		var audioClip = soundsEffects.Find((AudioReference item) => item.Name == audioName).Clip;
 

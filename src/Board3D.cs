@@ -25,6 +25,7 @@ public class Board3D : MonoBehaviour{
 	public CardFacePlayer[] CardFaces;
 	
 	void Start(){
+		Initialize();
 	}
 	
 	public void setBoardEnabled(bool enabled){

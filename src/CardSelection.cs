@@ -60,7 +60,7 @@ public class CardSelection : MonoBehaviour
 		HUDController.Instance.CardSelectTitle1.gameObject.SetActive(true);
 		HUDController.Instance.CardSelectDescCommand.gameObject.SetActive(true);
 
-		if (GameMechanics.Instance.CurrentGameDifucculty == GameDificulty.NORMAl)
+		if (GameMechanics.Instance.CurrentGameDifucculty == GameDificulty.NORMAL)
 		{
 			HUDController.Instance.CardSelectCardSlot1.gameObject.SetActive(true);
 		}
@@ -100,7 +100,7 @@ public class CardSelection : MonoBehaviour
 	{
 		CancelInvoke("SelectCard");
 
-		if (GameMechanics.Instance.CurrentGameDifucculty == GameDificulty.NORMAl && !Card1Selected)
+		if (GameMechanics.Instance.CurrentGameDifucculty == GameDificulty.NORMAL && !Card1Selected)
 		{
 
 			if (!isMoving())
@@ -211,7 +211,7 @@ public class CardSelection : MonoBehaviour
 
 			CancelInvoke("SelectCard");
 
-			if (GameMechanics.Instance.CurrentGameDifucculty == GameDificulty.NORMAl)
+			if (GameMechanics.Instance.CurrentGameDifucculty == GameDificulty.NORMAL)
 			{
 				if (GameMechanics.Instance.MyPlayer.Cards.Count < 1)
 				{

@@ -82,7 +82,7 @@ public class Client : Photon.MonoBehaviour
             if (PhotonNetwork.playerList.Length == 2)
             {
                 // Envia o rpc para todos da sala que vai começar o jogo.
-                NetworkEvents.Instance.photonView.RPC("InitializeGame", PhotonTargets.All);
+                NetworkEvents.Instance.photonView.RPC("StartGame", PhotonTargets.All);
             }
             else
                 Debug.LogWarning("[Client] -> You need one more player to be able to start the game.");

@@ -109,7 +109,7 @@ public class NetworkEvents : Photon.MonoBehaviour {
 			}
 			//Callbacks do jogador
 			playerChangedCard.Cards.Add(newCard);
-			if(GameMechanics.Instance.CurrentGameDifucculty == GameDificulty.BASIC){
+			if(GameMechanics.Instance.CurrentGameDifucculty == GameDificulty.NORMAL){
 				HUDController.Instance.cardSelect.gameObject.SetActive(true);
 				CardSelection.Instance.Initialize();
 			}

@@ -151,8 +151,8 @@ public class Player{
 		bool answer = false;
 		
 		if(question is QuestionName){
-			//No modo BASICO não precisa interar sob a coleção de cartas E vice e versa.
-			if(GameMechanics.Instance.CurrentGameDifucculty == GameDificulty.BASIC){
+			//No modo NORMAL não precisa interar sob a coleção de cartas E vice e versa.
+			if(GameMechanics.Instance.CurrentGameDifucculty == GameDificulty.NORMAL){
 				answer = ((QuestionName) question).Name.Contains(this.Cards[0].Name);
 			}
 			else { answer = true;

@@ -1,0 +1,45 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// A state of a FiniteStateMachine. States nest: Path holds a state's ancestors, outermost first.
+/// </summary>
+[Serializable]
+public class State
+{
+	public string Name;
+	public FiniteStateMachine Machine;
+	public List<State> Path = new List<State>();
+	public Action<Hashtable> OnEnter;
+	public Action<Hashtable> OnUpdate;
+	public Action<Hashtable> OnExit;
+	public Dictionary<string, Transition> Transitions = new Dictionary<string, Transition>();
+
+	public State (string name, FiniteStateMachine machine, State parent, Action<Hashtable> onEnter, Action<Hashtable> onUpdate, Action<Hashtable> onExit)
+	{
+		Name = name;
+		Machine = machine;
+		OnEnter = onEnter;
+		OnUpdate = onUpdate;
+		OnExit = onExit;
+
+		if (parent != null)
+		{
+			Path.AddRange (parent.Path);
+			Path.Add (parent);
+		}
+	}
+
+	public State CreateState (string name, Action<Hashtable> onEnter = null, Action<Hashtable> onUpdate = null, Action<Hashtable> onExit = null)
+	{
+		return new State (name, Machine, this, onEnter, onUpdate, onExit);
+	}
+
+	public Transition CreateTransition (string eventName, State destination, Action<Hashtable> action = null)
+	{
+		Transition transition = new Transition (eventName, this, destination, action);
+		Transitions[eventName] = transition;
+		return transition;
+	}
+}
