@@ -31,7 +31,7 @@ public class EvleVioService : Session {
 
     public UILabel DebugLabel;
 
-    private string BaseURL = "https://api.example/api/?pid={0}&pver={1}&gid={2}&imei={3}&request={4}";
+    public string BaseURL = "https://api.example/api/?pid={0}&pver={1}&gid={2}&imei={3}&request={4}";
 
     private string UserRegisterURL = "&email={0}&senha={1}&email_optin={2}&hash_in={3}&hash_out={4}&nome={5}&nick={6}";
     private string UserLoginURL = "&email={0}&senha={1}";

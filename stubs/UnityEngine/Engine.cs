@@ -158,10 +158,12 @@ namespace UnityEngine
 				if (!b.started && b.running) { b.started = true; Messages.Call(b, "Start"); }
 			foreach (Behaviour b in running)
 				if (b.running && b.started) Messages.Call(b, "Update");
-			foreach (Invocation i in invokes.Where(i => i.Time <= Time.time).ToArray())
+			// Due calls run in time order; a repeating one catches up, several times a frame if it must.
+			for (int n = 0; n < 10000; n++)
 			{
-				if (!invokes.Contains(i) || i.Owner.destroyed) continue;
-				if (i.Repeat > 0f) i.Time = Math.Max(i.Time + i.Repeat, Time.time + 0.0001f);
+				Invocation i = invokes.Where(x => x.Time <= Time.time && !x.Owner.destroyed).OrderBy(x => x.Time).FirstOrDefault();
+				if (i == null) break;
+				if (i.Repeat > 0f) i.Time += i.Repeat;
 				else invokes.Remove(i);
 				object result;
 				Messages.Call(i.Owner, i.Method, null, false, out result);

@@ -186,7 +186,10 @@ namespace UnityEngine
 			c.gameObject = this;
 			c.name = name;
 			components.Add(c);
-			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true)) { }
+			// The engine's serializer never leaves a public array, list or string empty.
+			foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
+				if (f.GetValue(c) == null && !f.IsInitOnly && (f.FieldType.IsArray || f.FieldType == typeof(string) || (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))))
+					f.SetValue(c, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : f.FieldType == typeof(string) ? string.Empty : Activator.CreateInstance(f.FieldType));
 			Engine.Created(this);
 			return c;
 		}
