@@ -135,11 +135,13 @@ public class Driver
 		foreach (UIPanel panel in UnityEngine.Object.FindObjectsOfType(typeof(UIPanel)))
 		{
 			var parts = new List<string>();
-			foreach (UIWidget widget in panel.GetComponentsInChildren<UIWidget>())
+			foreach (MonoBehaviour widget in panel.GetComponentsInChildren<MonoBehaviour>())
 			{
 				if (widget.GetComponentInParentPanel() != panel) continue;
 				if (widget is UILabel && ((UILabel)widget).text.Length > 0) parts.Add("\"" + ((UILabel)widget).text + "\"");
 				if (widget is UISprite) parts.Add(widget.name + (((UISprite)widget).spriteName.Length > 0 ? "=" + ((UISprite)widget).spriteName : string.Empty));
+				if (widget is UIInput) parts.Add(widget.name + "='" + ((UIInput)widget).text + "'");
+				if (widget is UIImageButton || widget is UIButton) parts.Add("<" + widget.name + ">");
 			}
 			Out.WriteLine("[" + panel.name + "] " + string.Join(" ", parts));
 		}

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Threading;
 using UnityEngine;
 
@@ -15,6 +16,14 @@ public static class Program
 		Scenes.ServiceUrl = Environment.GetEnvironmentVariable("SERVICE_URL") ?? Scenes.ServiceUrl;
 		string seed = Environment.GetEnvironmentVariable("RANDOM_SEED");
 		if (seed != null) UnityEngine.Random.seed = int.Parse(seed);
+		var address = new Uri(Scenes.ServiceUrl);
+		string prefix = address.GetLeftPart(UriPartial.Authority) + "/";
+		if (args.Length > 0 && args[0] == "--service")
+		{
+			new AccountService(prefix);
+			Thread.Sleep(Timeout.Infinite);
+		}
+		StartService(address, prefix);
 		Scenes.Register();
 		var driver = new Driver();
 		bool inputEnded = false;
@@ -37,5 +46,34 @@ public static class Program
 			Thread.Sleep(15);
 		}
 		return 0;
+	}
+
+	/// <summary>
+	/// Starts the account service's stand-in in a process of its own, which outlives this game so
+	/// that the next start finds its accounts; a copy of the game started beside it uses the same one.
+	/// </summary>
+	static void StartService(Uri address, string prefix)
+	{
+		if (Listening(address)) return;
+		string self = Environment.ProcessPath;
+		string dll = typeof(Program).Assembly.Location;
+		var start = new ProcessStartInfo(self) { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+		if (Path.GetFileNameWithoutExtension(self) == "dotnet") start.ArgumentList.Add(dll);
+		start.ArgumentList.Add("--service");
+		start.Environment["SERVICE_URL"] = address.ToString();
+		Process.Start(start);
+		for (int i = 0; i < 100 && !Listening(address); i++) Thread.Sleep(100);
+	}
+
+	static bool Listening(Uri address)
+	{
+		try
+		{
+			using (var client = new System.Net.Sockets.TcpClient(address.Host, address.Port)) return true;
+		}
+		catch (System.Net.Sockets.SocketException)
+		{
+			return false;
+		}
 	}
 }

@@ -46,7 +46,7 @@ public static class MiniJSON
 	public static string jsonEncode(object value)
 	{
 		var stream = new MemoryStream();
-		using (var writer = new Utf8JsonWriter(stream))
+		using (var writer = new Utf8JsonWriter(stream, new JsonWriterOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
 			Write(writer, value);
 		return Encoding.UTF8.GetString(stream.ToArray());
 	}

@@ -12,15 +12,30 @@ public class Play
 	public readonly Driver Driver = new Driver();
 	public readonly StringWriter Output = new StringWriter();
 
-	public Play(string scene = Scenes.Main, int seed = 3)
+	/// <summary>The account service's stand-in on this machine, shared by the tests.</summary>
+	public static readonly AccountService Service;
+	public static readonly string ServiceUrl;
+
+	static Play()
+	{
+		var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		ServiceUrl = "http://127.0.0.1:" + port + "/api/";
+		Service = new AccountService("http://127.0.0.1:" + port + "/");
+	}
+
+	public Play(string scene = Scenes.Main, int seed = 3, string prefs = null)
 	{
 		TestScene.Fresh();
 		UnityEngine.Random.seed = seed;
-		PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
+		PlayerPrefs.FilePath = prefs ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
 		PlayerPrefs.Reload();
-		Scenes.ServiceUrl = "http://127.0.0.1:9/api/";
+		Scenes.ServiceUrl = ServiceUrl;
 		Scenes.Register();
 		Driver.Out = Output;
+		Engine.Log = line => { lock (Output) Output.WriteLine(line); };
 		Engine.LoadScene(scene, false);
 		Step(1);
 	}
@@ -33,6 +48,37 @@ public class Play
 		Driver.Tick(0.05f);
 		return this;
 	}
+
+	/// <summary>Runs the commands, then frames until the condition holds (the service answers in real time).</summary>
+	public Play Until(Func<bool> condition, params string[] lines)
+	{
+		Run(lines);
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!condition() && clock.ElapsedMilliseconds < 10000)
+		{
+			Driver.Tick(0.05f);
+			System.Threading.Thread.Sleep(2);
+		}
+		if (!condition()) throw new TimeoutException("the game did not get there: " + Output);
+		return Run("wait 0.5");
+	}
+
+	/// <summary>Registers an account on the service through the register form, which logs it in.</summary>
+	public Play Register(string email, string password = "segredo", string name = "Maria")
+	{
+		return Until(() => State == "Login", "wait 0.5", "send UIController CreateAccount", "send UIController DisclaimerAccepted",
+			"type RegisterPanelNameInput " + name, "type RegisterPanelNicknameInput " + name.ToLower(), "type RegisterPanelEmailInput " + email,
+			"type RegisterPanelPasswordInput " + password, "type RegisterPanelConfirmPasswordInput " + password, "send UIController CadastroAccepted");
+	}
+
+	/// <summary>Logs out from the account panel and back in, so the session holds the service's latest data.</summary>
+	public Play Relogin(string email, string password = "segredo")
+	{
+		Until(() => State == "Welcome", "send UIController UserEditPanel", "send UIController LogOut");
+		return Until(() => State == "Login", "type WelcomePanelEmailInput " + email, "type WelcomePanelPasswordInput " + password, "send UIController TryLogin");
+	}
+
+	public static string Email() { return "user" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com"; }
 
 	public void Step(float seconds)
 	{
