@@ -21,6 +21,7 @@ public static class Program
 		if (args.Length > 0 && args[0] == "--service")
 		{
 			new AccountService(prefix);
+			new PhotonServer(int.Parse(PhotonNetwork.ServerAddress.Split(':')[1]));
 			Thread.Sleep(Timeout.Infinite);
 		}
 		StartService(address, prefix);
@@ -49,7 +50,7 @@ public static class Program
 	}
 
 	/// <summary>
-	/// Starts the account service's stand-in in a process of its own, which outlives this game so
+	/// Starts the account service's and Photon server's stand-ins in a process of their own, which outlives this game so
 	/// that the next start finds its accounts; a copy of the game started beside it uses the same one.
 	/// </summary>
 	static void StartService(Uri address, string prefix)
@@ -61,6 +62,7 @@ public static class Program
 		if (Path.GetFileNameWithoutExtension(self) == "dotnet") start.ArgumentList.Add(dll);
 		start.ArgumentList.Add("--service");
 		start.Environment["SERVICE_URL"] = address.ToString();
+		start.Environment["PHOTON_SERVER"] = PhotonNetwork.ServerAddress;
 		Process.Start(start);
 		for (int i = 0; i < 100 && !Listening(address); i++) Thread.Sleep(100);
 	}

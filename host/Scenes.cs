@@ -14,6 +14,7 @@ public static class Scenes
 {
 	public const string Splash = "splash";
 	public const string Main = "cara_a_cara";
+	public const string PhotonDemo = "photon_demo";
 	public const int CardsLayer = 8;
 
 	/// <summary>The account service's address; the start program sets it.</summary>
@@ -26,6 +27,35 @@ public static class Scenes
 	{
 		Engine.RegisterScene(Splash, BuildSplash);
 		Engine.RegisterScene(Main, BuildMain);
+		Engine.RegisterScene(PhotonDemo, BuildPhotonDemo);
+	}
+
+	/// <summary>Photon's demo scripts: connect and join, server time, views made and destroyed by hand.</summary>
+	static void BuildPhotonDemo()
+	{
+		var camera = Add<Camera>("Main Camera");
+		camera.tag = "MainCamera";
+		camera.transform.position = new Vector3(0f, 0f, -10f);
+		Add<TestBase>("TestBase").AutoConnect = true;
+		Add<ServerTime>("ServerTime");
+		Add<PointedAtGameObjectInfo>("Pointer").gameObject.AddComponent<InputToEvent>();
+		Add<BoxCollider>("Floor").size = new Vector3(20f, 1f, 1f);
+
+		var holder = new GameObject("Prefabs");
+		holder.SetActive(false);
+		GameObject cube = Child("Cube", holder.transform);
+		cube.AddComponent<PhotonView>();
+		cube.AddComponent<OnClickDestroy>();
+		cube.AddComponent<BoxCollider>();
+		var allocator = Add<PhotonView>("Allocator").gameObject.AddComponent<ManualPhotonViewAllocator>();
+		allocator.GetComponent<PhotonView>().viewID = 2;
+		allocator.Prefab = cube;
+
+		var menu = Add<OnClickLoadSomething>("LoadMenu");
+		menu.ResourceToLoad = Main;
+		var site = Add<OnClickLoadSomething>("OpenSite");
+		site.ResourceTypeToLoad = OnClickLoadSomething.ResourceTypeOption.Web;
+		site.ResourceToLoad = "http://127.0.0.1/";
 	}
 
 	static void BuildSplash()

@@ -44,7 +44,8 @@ public class NetworkEvents : Photon.MonoBehaviour {
             Debug.Log("[NetworkEvents] -> Game Started.");
         }
 		UIController.Instance.toggleInGameLoading(true);
-		Invoke("StartGameAssync", 0.1f);
+		// The master deals the face cards as it starts, so it starts after the others have made their players.
+		Invoke("StartGameAssync", PhotonNetwork.isMasterClient ? 1.0f : 0.1f);
 	}
 
     

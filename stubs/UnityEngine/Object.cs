@@ -61,7 +61,7 @@ namespace UnityEngine
 			var map = new Dictionary<object, object>();
 			GameObject copy = CopyObject(source, null, map);
 			foreach (var pair in map)
-				if (pair.Key is Component)
+				if (pair.Key is Component && !(pair.Key is Transform))
 					CopyFields(pair.Key, pair.Value, map);
 			Engine.Created(copy);
 			if (original is GameObject) return copy;
