@@ -15,6 +15,8 @@ public static class Scenes
 	public const string Splash = "splash";
 	public const string Main = "cara_a_cara";
 	public const string PhotonDemo = "photon_demo";
+	public const string FlexGui = "flexgui";
+	public const string Inventory = "inventory";
 	public const int CardsLayer = 8;
 
 	/// <summary>The account service's address; the start program sets it.</summary>
@@ -28,6 +30,70 @@ public static class Scenes
 		Engine.RegisterScene(Splash, BuildSplash);
 		Engine.RegisterScene(Main, BuildMain);
 		Engine.RegisterScene(PhotonDemo, BuildPhotonDemo);
+		Engine.RegisterScene(FlexGui, BuildFlexGui);
+		Engine.RegisterScene(Inventory, BuildInventory);
+	}
+
+	/// <summary>FlexGUI: a controller with the screen "Exemplo" that Example fills, and a second screen.</summary>
+	static void BuildFlexGui()
+	{
+		var controller = Add<GUIController>("GUIController");
+		var skin = new GUISkin { customStyles = new[] { new GUIStyle { name = "Texto" } } };
+		GUIScreen example = Element<GUIScreen>("Exemplo", controller.transform, new Rect(0, 0, 100, 100));
+		example.Skin = skin;
+		example.Active = true;
+		GUIScreen menu = Element<GUIScreen>("Menu", controller.transform, new Rect(0, 0, 100, 100));
+		menu.Active = false;
+		Element<GUIButton>("Voltar", menu.transform, new Rect(50, 90, 20, 8)).Text = "Voltar";
+		Element<GUIButton>("NewButton1", example.transform, new Rect(5, 5, 20, 8)).Text = "Botão 1";
+		GUIButton second = Element<GUIButton>("NewButton2", example.transform, new Rect(5, 15, 20, 8));
+		second.Text = "Botão 2";
+		second.KeepAspectRatio = true;
+		second.Aspect = new Vector2(4, 1);
+		FlexGUI scroll = Element<FlexGUI>("NewScrollView", example.transform, new Rect(50, 50, 40, 60));
+		scroll.Center = GUICenter.MiddleCenter;
+
+		var holder = new GameObject("Prefabs");
+		holder.SetActive(false);
+		GUIButton label = Element<GUIButton>("NewLabel", holder.transform, new Rect(0, 0, 100, 10));
+		label.Text = "Novo";
+		label.StylesName = "Texto";
+		label.Font.FitElementHeight = true;
+		Add<Example>("Example").NewLabel = label.transform;
+	}
+
+	static T Element<T>(string name, Transform parent, Rect size) where T : FlexGUI
+	{
+		T element = Child(name, parent).AddComponent<T>();
+		element.Name = name;
+		element.Size = size;
+		element.Active = true;
+		return element;
+	}
+
+	/// <summary>NGUI's inventory example: a database, equipment filled at start, a random item on a click, two slots.</summary>
+	static void BuildInventory()
+	{
+		var database = Add<InvDatabase>("Database");
+		string[] names = { "Espada", "Escudo", "Armadura", "Botas", "Anel" };
+		InvBaseItem.Slot[] slots = { InvBaseItem.Slot.Weapon, InvBaseItem.Slot.Shield, InvBaseItem.Slot.Body, InvBaseItem.Slot.Boots, InvBaseItem.Slot.Trinket };
+		for (int i = 0; i < names.Length; i++)
+			database.items.Add(new InvBaseItem { id16 = i, name = names[i], slot = slots[i], iconName = "icon_" + names[i].ToLower(), minItemLevel = 1, maxItemLevel = 10 });
+
+		GameObject player = new GameObject("Player");
+		player.AddComponent<EquipItems>().itemIDs = new[] { 0, 2, 99 };
+		var equipment = player.AddComponent<InvEquipment>();
+		Add<EquipRandomItem>("RandomItem").equipment = equipment;
+
+		var panel = Add<UIPanel>("InventoryPanel");
+		foreach (InvBaseItem.Slot slot in new[] { InvBaseItem.Slot.Weapon, InvBaseItem.Slot.Body })
+		{
+			var view = Child(slot + "Slot", panel.transform).AddComponent<UIEquipmentSlot>();
+			view.equipment = equipment;
+			view.slot = slot;
+			view.icon = Child("Icon", view.transform).AddComponent<UISprite>();
+			view.label = Child("Label", view.transform).AddComponent<UILabel>();
+		}
 	}
 
 	/// <summary>Photon's demo scripts: connect and join, server time, views made and destroyed by hand.</summary>

@@ -30,6 +30,8 @@ public class Play
 	{
 		TestScene.Fresh();
 		UnityEngine.Random.seed = seed;
+		Screen.width = 1024;
+		Screen.height = 768;
 		PlayerPrefs.FilePath = prefs ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
 		PlayerPrefs.Reload();
 		Scenes.ServiceUrl = ServiceUrl;
