@@ -190,6 +190,12 @@ public class AccountTests
 		Assert.Equal(23, Play.Me.Board.NumUpSideCards);
 		Assert.DoesNotContain(Play.Me.Board.Cards.Where(c => c.IsDown), c => Play.Computer.hasCard(c.Id));
 
+		play.Run("send HUDController closeWindow", "send HUDController confirmBestQuestion", "wait 0.5");
+		Assert.True(Play.Active("confirmBestQuestionPowerup"));
+		play.Until(() => Service.UserBillingBalance == 500, "send HUDController askBestQuestion");
+		Assert.True(Play.Active("askQuestionPanel"));
+		Assert.True(Play.Computer.getRightAnswer(HUDController.Instance.lastAskedQuestion));
+
 		play.Run("send HUDController closeWindow", "check powerUpsCheckbox on", "wait 0.5");
 		Assert.False(HUDController.Instance.flipCardButton.isEnabled);
 		play.Run("send HUDController confirmFlipCards", "wait 0.5");
@@ -197,7 +203,7 @@ public class AccountTests
 
 		play.Until(() => Play.Active("InformativePanel"), "send HUDController closeWindow", "send HUDController extraQuestion");
 		Assert.Equal("Saldo insuficiente.", Label("InformativePanelDescription"));
-		Assert.Equal(800, Service.UserBillingBalance);
+		Assert.Equal(500, Service.UserBillingBalance);
 	}
 }
 

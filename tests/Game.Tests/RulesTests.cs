@@ -209,6 +209,24 @@ public class UtilityTests
 	}
 
 	[Fact]
+	public void AtlasImageAndBackgroundPlane()
+	{
+		var atlas = new Texture2D(8, 8);
+		var red = new Color(1, 0, 0);
+		atlas.SetPixel(5, 8 - 2 - 3, red);
+		Texture2D image = AtlasUtil.GetImage(atlas, new Rect(4, 2, 2, 3));
+		Assert.Equal(2, image.width);
+		Assert.Equal(red.r, image.GetPixel(1, 0).r);
+		Assert.Equal(1f, image.GetPixel(0, 0).g);
+
+		TestScene.Fresh();
+		var plane = TestScene.Add<FullBackgroundPlane>("Plane");
+		plane.transform.localScale = new Vector3(1f, 3f, 1f);
+		Engine.Step(0.1f);
+		Assert.Equal(3f * Screen.width / Screen.height, plane.transform.localScale.x, 3);
+	}
+
+	[Fact]
 	public void TimeKeeperTriggersAfterItsInterval()
 	{
 		var keeper = new TimeKeeper(60000);

@@ -53,7 +53,9 @@ public class SinglePlayerTests
 
 		play.Run("send HUDController closeWindow", "click Card01", "wait 0.2");
 		Assert.Equal(23, Play.Me.Board.NumUpSideCards);
-		play.Run("send HUDController zoomIn", "click HUDController/zoomPanel/Card02", "send HUDController zoomOut");
+		play.Run("send HUDController zoomIn", "send HUDController ZoomCardsScrollMoveDown", "send HUDController ZoomCardsScrollMoveDown", "send HUDController ZoomCardsScrollMoveUp");
+		Assert.Equal(0.1f, HUDController.Instance.zoomCardsScrollBar.scrollValue, 3);
+		play.Run("click HUDController/zoomPanel/Card02", "send HUDController zoomOut");
 		Assert.Equal(22, Play.Me.Board.NumUpSideCards);
 		Assert.Equal(Color.gray, Driver.Find("HUDController/zoomPanel/Card02/Background").GetComponent<UISprite>().color);
 
