@@ -22,7 +22,8 @@ public class MultiplayerTests
 
 		games.Until(() => games.A.Get("PhotonNetwork", "playerList").Length == 2 && games.B.State == "GameRoom", games.B,
 			"send LobbyGameRoom(Clone) SelectGameRoom", "send UIController LobbyMultiplayerFindGameJoin");
-		games.Run(games.A, "wait 0.5");
+		games.Until(() => games.A.Get("UIController", "Instance").LobbyPlayerList["bia"].PlatformIcon.spriteName != ""
+			&& games.B.Get("UIController", "Instance").LobbyPlayerList["ana"].PlatformIcon.spriteName != "");
 		foreach (GameInstance game in new[] { games.A, games.B })
 		{
 			var rows = game.Get("UIController", "Instance").LobbyPlayerList;
@@ -111,7 +112,7 @@ public class MultiplayerQuitTests
 		games.Until(() => games.B.Active("opponentDisconnected"));
 		Assert.True(games.B.Get("PhotonNetwork", "isMasterClient"));
 		games.Until(() => games.B.State == "Login", games.B, "send HUDController openMainMenu");
-		Assert.Null(games.B.Get("PhotonNetwork", "room"));
+		games.Until(() => games.B.Get("PhotonNetwork", "room") == null);
 	}
 }
 

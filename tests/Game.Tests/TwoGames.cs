@@ -152,7 +152,7 @@ public class TwoGames
 		int id = other.Me.Cards[0].Id;
 		if (!right) id = id == 1 ? 2 : 1;
 		Until(() => other.Me.CurrentState.ToString() == "ANSWERING", asker, "send HUDController toggleGuessingMode", "click Card" + id.ToString("00"), "send HUDController askQuestion");
-		Run(other, "send HUDController answerQuestion", "wait 0.5");
+		Until(() => asker.Active("correctGuessPanel") || asker.Active("wrongGuessPanel"), other, "send HUDController answerQuestion");
 	}
 
 	/// <summary>Registers and logs in a new account on the game, then opens the lobby of the difficulty.</summary>
