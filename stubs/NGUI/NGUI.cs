@@ -109,8 +109,6 @@ public class UITextList : MonoBehaviour
 		lines.Add(text);
 		if (lines.Count > maxEntries) lines.RemoveAt(0);
 	}
-
-	public void Clear() { lines.Clear(); }
 }
 
 /// <summary>Plays forward or back for its duration over the following frames, then calls onFinished.</summary>
@@ -121,8 +119,6 @@ public class UITweener : MonoBehaviour
 	public float duration = 0.25f;
 	public OnFinished onFinished;
 	float mFactor, mDirection;
-
-	public float tweenFactor { get { return mFactor; } }
 
 	public void Play(bool forward)
 	{

@@ -332,7 +332,7 @@ public class PhotonView : UnityEngine.MonoBehaviour
 		return FindObjectsOfType(typeof(PhotonView)).Cast<PhotonView>().FirstOrDefault(v => v.viewID == viewID);
 	}
 
-	internal Component[] GetComponents() { return gameObject.GetComponentsInChildren<Component>(true).Where(c => c.gameObject == gameObject).ToArray(); }
+	internal Component[] GetComponents() { return gameObject.components.ToArray(); }
 
 	/// <summary>All runs here at once and on the others; Buffered calls reach later joiners too.</summary>
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters)

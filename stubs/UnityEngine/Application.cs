@@ -45,23 +45,22 @@ namespace UnityEngine
 	/// <summary>Keys and mouse buttons last one frame; the start program or a test sets them.</summary>
 	public static class Input
 	{
-		static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
 		static readonly HashSet<int> mouseDown = new HashSet<int>(), mouseUp = new HashSet<int>();
 		public static Vector3 mousePosition;
 		public static int touchCount { get { return 0; } }
 		public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException("index"); }
 
-		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 		public static bool GetMouseButtonDown(int button) { return mouseDown.Contains(button); }
 		public static bool GetMouseButtonUp(int button) { return mouseUp.Contains(button); }
 
-		/// <summary>The key goes down and up in the next frame.</summary>
-		public static void PressKey(KeyCode key) { down.Add(key); up.Add(key); }
+		/// <summary>The key is let go in the next frame.</summary>
+		public static void PressKey(KeyCode key) { up.Add(key); }
 		public static void MouseDown(int button, Vector3 position) { mousePosition = position; mouseDown.Add(button); }
 		public static void MouseUp(int button) { mouseUp.Add(button); }
 
-		internal static void EndFrame() { down.Clear(); up.Clear(); mouseDown.Clear(); mouseUp.Clear(); }
+		internal static void EndFrame() { up.Clear(); mouseDown.Clear(); mouseUp.Clear(); }
 	}
 
 	public static class Screen

@@ -36,14 +36,11 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Texture mainTexture;
-		public Color color = Color.white;
 	}
 
 	public class Renderer : Component
 	{
 		public Material[] materials = new Material[0];
-		public bool enabled = true;
-		public Material material { get { return materials.Length > 0 ? materials[0] : null; } }
 	}
 
 	public class Collider : Component { }
@@ -67,8 +64,6 @@ namespace UnityEngine
 		float endTime;
 
 		public AnimationClip GetClip(string name) { return clips.FirstOrDefault(c => c.name == name); }
-		public bool isPlaying { get { return playing != null && Time.time < endTime; } }
-		public bool IsPlaying(string name) { return isPlaying && playing == name; }
 
 		public bool Play(string name)
 		{
@@ -90,11 +85,10 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public bool mute, loop;
+		public bool mute;
 		float endTime;
-		public bool isPlaying { get { return clip != null && (loop || Time.time < endTime); } }
+		public bool isPlaying { get { return clip != null && Time.time < endTime; } }
 		public void Play() { endTime = Time.time + (clip != null ? clip.length : 0f); }
-		public void Stop() { endTime = Time.time; loop = false; }
 	}
 
 	public static class AudioListener
@@ -113,14 +107,12 @@ namespace UnityEngine
 		public Collider collider;
 		public Vector3 point;
 		public float distance;
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 
 	/// <summary>An orthographic camera that looks along z.</summary>
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5f;
-		public bool orthographic = true;
 
 		public static Camera main
 		{

@@ -175,6 +175,7 @@ namespace UnityEngine
 			GUI.BeginFrame();
 			foreach (Behaviour b in Running())
 				if (b.running) Messages.Call(b, "OnGUI");
+			GUI.EndFrame();
 			Input.EndFrame();
 			foreach (Object o in toDestroy.ToArray()) Finish(o);
 			toDestroy.Clear();

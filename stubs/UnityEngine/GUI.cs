@@ -62,15 +62,15 @@ namespace UnityEngine
 
 		internal static void BeginFrame()
 		{
-			Drawn = drawing.ToArray();
 			drawing.Clear();
 			offset = new Vector2();
 		}
 
+		internal static void EndFrame() { Drawn = drawing.ToArray(); }
+
 		static void Record(string kind, Rect r, string text)
 		{
 			drawing.Add(new DrawnControl { Kind = kind, Text = text, Rect = new Rect(r.x + offset.x, r.y + offset.y, r.width, r.height) });
-			Drawn = drawing.ToArray();
 		}
 
 		public static void Label(Rect position, string text) { Record("Label", position, text); }

@@ -150,7 +150,6 @@ namespace UnityEngine
 		public bool activeSelf { get; internal set; }
 		public Transform transform { get; private set; }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { Engine.Created(this); }
 
 		internal GameObject(string name, bool active)
@@ -242,9 +241,6 @@ namespace UnityEngine
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 	}
 
 	public class Component : Object
@@ -267,9 +263,6 @@ namespace UnityEngine
 
 		public Renderer renderer { get { return gameObject.renderer; } }
 		public AudioSource audio { get { return gameObject.audio; } }
-		public Animation animation { get { return gameObject.animation; } }
-		public Collider collider { get { return gameObject.collider; } }
-		public Camera camera { get { return gameObject.camera; } }
 	}
 
 	public class Behaviour : Component
@@ -282,14 +275,10 @@ namespace UnityEngine
 			get { return m_enabled; }
 			set { if (m_enabled == value) return; m_enabled = value; if (gameObject != null) Engine.Refresh(gameObject); }
 		}
-
-		public bool isActiveAndEnabled { get { return running; } }
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout = true;
-
 		public static void print(object message) { Debug.Log(message); }
 
 		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, 0f); }
@@ -299,7 +288,6 @@ namespace UnityEngine
 		public bool IsInvoking(string methodName) { return Engine.invokes.Any(i => i.Owner == this && i.Method == methodName); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-		public void StopAllCoroutines() { Engine.coroutines.RemoveAll(c => c.Owner == this); }
 	}
 
 	/// <summary>Calls script methods by name, as the engine's messages and callbacks do.</summary>

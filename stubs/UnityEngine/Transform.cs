@@ -45,8 +45,6 @@ namespace UnityEngine
 			set { localRotation = m_parent == null ? value : Quaternion.Euler(value.eulerAngles - m_parent.rotation.eulerAngles); }
 		}
 
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-
 		public Vector3 lossyScale
 		{
 			get
@@ -56,7 +54,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Transform root { get { return m_parent == null ? this : m_parent.root; } }
 		public int childCount { get { return children.Count; } }
 		public int GetChildCount() { return children.Count; }
 		public Transform GetChild(int index) { return children[index]; }
