@@ -240,6 +240,27 @@ public static class Scenes
 		Wire(ui);
 		Wire(hud);
 
+		// Widgets whose names don't start with the panel or group that shows them.
+		Place(ui.EditAccountPanel, ui.UserEditPanelNameInput, ui.UserEditPanelNicknameInput, ui.UserEditPanelEmailInput, ui.UserEditPanelPasswordInput,
+			ui.UserEditPanelConfirmPasswordInput, ui.UserEditPanelNewsletterCheck);
+		Place(ui.RegisterPanelCadastroGroup.transform, ui.RegisterPanelNameInput, ui.RegisterPanelNicknameInput, ui.RegisterPanelEmailInput,
+			ui.RegisterPanelPasswordInput, ui.RegisterPanelConfirmPasswordInput, ui.RegisterPanelNewsletterCheck);
+		Place(ui.MainScreenTorrabexsGroup.transform, ui.MainScreenTorrabexsLabel);
+		Place(ui.LobbyGameRoom.transform, ui.LobbyPlayerParent);
+		Place(ui.LobbyFindGame.transform, ui.LobbyGameRoomGameNotFoundLabel);
+		Place(hud.hud, hud.continueButton, hud.chooseCardButton, hud.guessButtonNormal, hud.guessButtonAdvanced1, hud.guessButtonAdvanced2, hud.giveTip,
+			hud.time, hud.powerUpsCheckbox, hud.genderPanel, hud.skinPanel, hud.eyePanel, hud.hairPanel, hud.othePanel);
+		Place(hud.hud, faces.ToArray());
+		Place(hud.hud, hud.scoreBullets.ToArray());
+		foreach (UISprite bullet in hud.scoreBullets) bullet.gameObject.SetActive(false);
+		Place(hud.powerUpsPanel, hud.Stars, hud.flipCardButton, hud.bestQuestionButton, hud.extraQUestionButton);
+		Place(hud.answerQuestionPanel, hud.yesAnswer, hud.noAnswer, hud.opponentExtraQuestionLabel);
+		Place(hud.askQuestionPanel, hud.playerExtraQuestionLabel);
+		Place(hud.askQuestioNamePanel, hud.makeQuestionNameHolder);
+		Place(hud.askQuestioNameAdvanced1Panel, hud.askQuestionAdvanced1Holder);
+		Place(hud.askQuestioNameAdvanced2Panel, hud.askQuestionAdvanced2Holder);
+		Place(hud.opponentCorrrectGuess, hud.opponentCorrectGuessHolder, hud.opponentCorrectGuessAdvanced1Holder, hud.opponentCorrectGuessAdvanced2Holder);
+
 		foreach (UIImageButton button in new[] { ui.MainScreenAccountButton, ui.MainScreenPurchaseButton, ui.MainScreenLoginButton, ui.LobbyGameRoomStartButton,
 			hud.continueButton, hud.chooseCardButton, hud.guessButtonNormal, hud.guessButtonAdvanced1, hud.guessButtonAdvanced2, hud.giveTip })
 			button.gameObject.SetActive(false);
@@ -307,6 +328,11 @@ public static class Scenes
 		go.transform.parent = parent;
 		go.transform.localPosition = Vector3.zero;
 		return go;
+	}
+
+	static void Place(Component parent, params Component[] widgets)
+	{
+		foreach (Component widget in widgets) widget.transform.parent = parent.transform;
 	}
 
 	static UIButtonMessage Message(GameObject go, GameObject target, string function)

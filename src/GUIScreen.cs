@@ -33,7 +33,9 @@ public class GUIScreen : FlexGUI
 		{
 			foreach (FlexGUI child in element.GetElements())
 			{
-				DrawElements(child);
+				// A removed element stays listed until the next Init; a destroyed one is not drawn.
+				if (child)
+					DrawElements(child);
 			}
 		}
 	}

@@ -376,6 +376,8 @@ public class GameMechanics : MonoBehaviour {
 	
 	public void OnExitGame() {
 		this.stopTimeCounter();
+		// The computer's delayed actions would otherwise run on the emptied players.
+		this.StopAllCoroutines();
 		this.players = new List<Player>();
 		Board3D.Instance.setBoardEnabled(false);
 		HUDController.Instance.setHudEnabled(false);

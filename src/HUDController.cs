@@ -1215,17 +1215,17 @@ public class HUDController : MonoBehaviour
 
     /// <summary>
     /// Opponent left. Ignored once there is a winner, so a normal end of match isn't treated as a
-    /// disconnect. Only while in game it charges the match bonus through the service, stops the
-    /// timer and shows the disconnect panel.
+    /// disconnect. Only while in game it resets the card draw, charges the match bonus through the
+    /// service, stops the timer and shows the disconnect panel.
     /// </summary>
     public void Client_OnPhotonPlayerDisconnected(PhotonPlayer player)
     {
         if (winner != null) return;
         
-        CardSelection.Instance.Reset();
-        cardSelect.gameObject.SetActive(false);
         if (UIController.Instance.FSM.HasCurrentState("InGame"))
         {
+            CardSelection.Instance.Reset();
+            cardSelect.gameObject.SetActive(false);
             if (EvleVioService.Instance.isActive) {
                 EvleVioService.Instance.BonusCoinsDebit(GameMechanics.Instance.matchBonus);
             }

@@ -288,6 +288,7 @@ namespace UnityEngine
 		public bool IsInvoking(string methodName) { return Engine.invokes.Any(i => i.Owner == this && i.Method == methodName); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
+		public void StopAllCoroutines() { Engine.coroutines.RemoveAll(c => c.Owner == this); }
 	}
 
 	/// <summary>Calls script methods by name, as the engine's messages and callbacks do.</summary>

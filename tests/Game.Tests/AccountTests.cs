@@ -76,7 +76,8 @@ public class AccountTests
 	{
 		string email = Play.Email();
 		var play = new Play().Register(email).Run("send UIController UserEditPanel", "wait 0.5");
-		Assert.Equal(email, UIController.Instance.UserEditPanelEmailInput.text);
+		play.Run("show");
+		Assert.Contains("[EditAccountPanel] UserEditPanelNameInput='Maria' UserEditPanelNicknameInput='maria' UserEditPanelEmailInput='" + email + "'", play.Output.ToString());
 		play.Until(() => Play.Active("InformativePanel"), "type UserEditPanelNameInput Joana", "type UserEditPanelPasswordInput nova",
 			"type UserEditPanelConfirmPasswordInput errada", "send UIController UserEditPanelAccepted");
 		Assert.Equal("A senha atual está incorreta.", Label("InformativePanelDescription"));

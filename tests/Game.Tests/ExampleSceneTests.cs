@@ -21,6 +21,7 @@ public class FlexGuiTests
 		Assert.Equal("(x:307, y:154, w:410, h:14)", Drawn("Novo")[0].Rect.ToString());
 		play.Run("key B", "wait 0.1");
 		Assert.Equal(2, scroll.transform.childCount);
+		Assert.Equal(2, Drawn("Novo").Length);
 
 		play.Run("screen 800 600", "wait 0.1");
 		Assert.Equal(new Rect(40, 30, 160, 48), Drawn("Botão 1").Single().Rect);

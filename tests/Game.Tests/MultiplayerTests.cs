@@ -40,6 +40,7 @@ public class MultiplayerTests
 
 		games.Until(() => games.A.State == "Home", games.A, "send UIController LobbyMultiplayerGameRoomBack");
 		games.Until(() => ((System.Array)games.B.Call("PhotonNetwork", "GetRoomList")).Length == 0);
+		Assert.DoesNotContain("Exception", games.A.Output.ToString() + games.B.Output);
 	}
 }
 

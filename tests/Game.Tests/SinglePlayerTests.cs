@@ -75,7 +75,7 @@ public class SinglePlayerTests
 			play.UntilMyTurn().Guess(Play.Computer.Cards[0]);
 			Assert.True(Play.Active("correctGuessPanel"));
 			Assert.Equal(round, Play.Me.Score);
-			Assert.True(HUDController.Instance.scoreBullets[round - 1].gameObject.activeSelf);
+			Assert.Equal(round, HUDController.Instance.scoreBullets.Count(b => b.gameObject.activeInHierarchy));
 			play.Run("send HUDController checkWinner");
 			if (round < 3)
 			{
@@ -185,14 +185,19 @@ public class SinglePlayerTests
 		play.Run("send UIController BonusClose");
 		Assert.False(Play.Active("BonusPanel"));
 
-		play.StartSingle().Run("send HUDController openInGameMenu", "wait 0.5");
+		// Left 1 s after asking: the computer's answer, due 2 s after the question, must not run.
+		play.StartSingle().UntilMyTurn().Run("send HUDController openEyeColorMenu", "click Question6", "send HUDController askQuestion",
+			"send HUDController openInGameMenu", "wait 0.5");
 		Assert.True(Play.Active("inGameMenu"));
 		play.Run("send HUDController confirmExit", "wait 0.5");
 		Assert.True(Play.Active("confirmExitPanel"));
 		play.Run("send HUDController openMainMenu", "wait 0.5");
 		Assert.Equal("LogOut", Play.State);
 		Assert.True(Play.Active("MainScreenLoginButton"));
+		Assert.False(Play.Active("MainScreenTorrabexsLabel"));
 		Assert.Empty(GameMechanics.Instance.players);
+		play.Step(2f);
+		Assert.DoesNotContain("Exception", play.Output.ToString());
 
 		play.Run("send UIController MainScreenSingleplayer", "send UIController SetModeNormal", "wait 0.5");
 		Assert.True(Play.Active("cardSelect"));
@@ -207,7 +212,8 @@ public class SinglePlayerTests
 		Assert.False(HUDController.Instance.flipCardButton.isEnabled);
 		Assert.False(HUDController.Instance.bestQuestionButton.isEnabled);
 		Assert.False(HUDController.Instance.extraQUestionButton.isEnabled);
-		Assert.Equal("0", HUDController.Instance.Stars.text);
+		play.Run("show");
+		Assert.Contains("[powerUpsPanel] \"0\"", play.Output.ToString());
 		play.Run("send HUDController confirmFlipCards", "wait 0.5");
 		Assert.True(Play.Active("NotEnoughStarsPainel"));
 	}
