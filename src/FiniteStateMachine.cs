@@ -18,9 +18,12 @@ public class FiniteStateMachine
 		Name = name;
 	}
 
+	/// <summary>
+	/// The callers pass an update action, which nothing runs.
+	/// </summary>
 	public State CreateState (string name, Action<Hashtable> onEnter = null, Action<Hashtable> onUpdate = null, Action<Hashtable> onExit = null)
 	{
-		return new State (name, this, null, onEnter, onUpdate, onExit);
+		return new State (name, this, null, onEnter, onExit);
 	}
 
 	/// <summary>
@@ -41,12 +44,12 @@ public class FiniteStateMachine
 	/// <summary>
 	/// An event the current state has no transition for changes nothing.
 	/// </summary>
-	public void SendEvent (string eventName, Hashtable data = null)
+	public void SendEvent (string eventName)
 	{
 		Transition transition;
 		if (CurrentState != null && CurrentState.Transitions.TryGetValue (eventName, out transition))
 		{
-			Run (transition, data);
+			Run (transition);
 		}
 	}
 
@@ -57,7 +60,7 @@ public class FiniteStateMachine
 	{
 		if (PreviousState != null)
 		{
-			Run (new Transition ("MoveBack", CurrentState, PreviousState), null);
+			Run (new Transition ("MoveBack", CurrentState, PreviousState));
 		}
 	}
 
@@ -71,21 +74,20 @@ public class FiniteStateMachine
 		return CurrentState.Path.Exists (state => state.Name == name);
 	}
 
-	private void Run (Transition transition, Hashtable data)
+	private void Run (Transition transition)
 	{
 		Debug.Log ("[" + Name + "] " + transition.Origin.Name + " -> " + transition.Name + " -> " + transition.Destination.Name);
 
 		foreach (State exit in transition.ExitPath)
 		{
-			if (exit.OnExit != null) exit.OnExit (data);
+			if (exit.OnExit != null) exit.OnExit (null);
 		}
-		if (transition.Action != null) transition.Action (data);
 
 		PreviousState = transition.Origin;
 		CurrentState = transition.Destination;
 		foreach (State enter in transition.EnterPath)
 		{
-			if (enter.OnEnter != null) enter.OnEnter (data);
+			if (enter.OnEnter != null) enter.OnEnter (null);
 		}
 	}
 }

@@ -1,13 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// A FlexGUI button; OnClick runs when it is pressed.
+/// A FlexGUI button.
 /// </summary>
 public class GUIButton : FlexGUI
 {
 	public string Text = string.Empty;
 	public FlexFont Font = new FlexFont();
-	public System.Action OnClick;
 
 	public override void OnUpdateSize()
 	{
@@ -17,9 +16,9 @@ public class GUIButton : FlexGUI
 
 	public override void OnDraw()
 	{
-		bool pressed = UseStyle ? GUI.Button(RealSize, Text, GetStyle(0)) : GUI.Button(RealSize, Text);
-
-		if (pressed && OnClick != null)
-			OnClick();
+		if (UseStyle)
+			GUI.Button(RealSize, Text, GetStyle(0));
+		else
+			GUI.Button(RealSize, Text);
 	}
 }

@@ -12,16 +12,14 @@ public class State
 	public FiniteStateMachine Machine;
 	public List<State> Path = new List<State>();
 	public Action<Hashtable> OnEnter;
-	public Action<Hashtable> OnUpdate;
 	public Action<Hashtable> OnExit;
 	public Dictionary<string, Transition> Transitions = new Dictionary<string, Transition>();
 
-	public State (string name, FiniteStateMachine machine, State parent, Action<Hashtable> onEnter, Action<Hashtable> onUpdate, Action<Hashtable> onExit)
+	public State (string name, FiniteStateMachine machine, State parent, Action<Hashtable> onEnter, Action<Hashtable> onExit)
 	{
 		Name = name;
 		Machine = machine;
 		OnEnter = onEnter;
-		OnUpdate = onUpdate;
 		OnExit = onExit;
 
 		if (parent != null)
@@ -31,14 +29,17 @@ public class State
 		}
 	}
 
+	/// <summary>
+	/// The callers pass an update action, which nothing runs.
+	/// </summary>
 	public State CreateState (string name, Action<Hashtable> onEnter = null, Action<Hashtable> onUpdate = null, Action<Hashtable> onExit = null)
 	{
-		return new State (name, Machine, this, onEnter, onUpdate, onExit);
+		return new State (name, Machine, this, onEnter, onExit);
 	}
 
-	public Transition CreateTransition (string eventName, State destination, Action<Hashtable> action = null)
+	public Transition CreateTransition (string eventName, State destination)
 	{
-		Transition transition = new Transition (eventName, this, destination, action);
+		Transition transition = new Transition (eventName, this, destination);
 		Transitions[eventName] = transition;
 		return transition;
 	}

@@ -6,16 +6,13 @@ using UnityEngine;
 /// </summary>
 public class UITweenPanel : MonoBehaviour
 {
-	public UITweener[] tweens;
+	private UITweener[] tweens;
 
 	private bool goingBackward;
 
 	void Awake()
 	{
-		if (tweens == null || tweens.Length == 0)
-		{
-			tweens = GetComponentsInChildren<UITweener>();
-		}
+		tweens = GetComponentsInChildren<UITweener>();
 
 		foreach (UITweener tween in tweens)
 		{

@@ -7,7 +7,7 @@ using UnityEngine;
 [System.Serializable]
 public class InvBaseItem
 {
-	public enum Slot { None, Weapon, Shield, Body, Shoulders, Bracers, Boots, Trinket }
+	public enum Slot { None, Weapon, Shield, Body, Boots, Trinket }
 
 	public int id16;
 	public string name;

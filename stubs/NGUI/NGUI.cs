@@ -16,7 +16,6 @@ public class UILabel : UIWidget
 
 public class UISprite : UIWidget
 {
-	public UIAtlas atlas;
 	public string spriteName = string.Empty;
 }
 

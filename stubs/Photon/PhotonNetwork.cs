@@ -16,15 +16,14 @@ public class RPC : Attribute { }
 
 public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered }
 
-public enum DisconnectCause { ExceptionOnConnect, SecurityExceptionOnConnect, TimeoutDisconnect, InternalReceiveException, DisconnectByServer, DisconnectByServerLogic, Exception }
+public enum DisconnectCause { ExceptionOnConnect }
 
 public class PhotonPlayer
 {
 	public int ID;
 	public string name = string.Empty;
-	public bool isLocal;
 	public bool isMasterClient { get { return PhotonNetwork.masterClient == this; } }
-	public PhotonPlayer(bool isLocal, int id, string name) { this.isLocal = isLocal; ID = id; this.name = name; }
+	public PhotonPlayer(int id, string name) { ID = id; this.name = name; }
 	public override string ToString() { return "#" + ID + " '" + name + "'"; }
 }
 
@@ -34,7 +33,6 @@ public class RoomInfo
 	public int playerCount;
 	public int maxPlayers;
 	protected bool mOpen = true, mVisible = true;
-	public bool open { get { return mOpen; } set { mOpen = value; Changed(); } }
 	public bool visible { get { return mVisible; } set { mVisible = value; Changed(); } }
 	protected virtual void Changed() { }
 	internal void SetQuietly(bool visible, bool open) { mVisible = visible; mOpen = open; }
@@ -70,7 +68,7 @@ public static class PhotonNetwork
 	public static string ServerAddress = Environment.GetEnvironmentVariable("PHOTON_SERVER") ?? "127.0.0.1:5055";
 	public static bool autoJoinLobby = true;
 	public static Room room { get; private set; }
-	public static PhotonPlayer player = new PhotonPlayer(true, 0, string.Empty);
+	public static PhotonPlayer player = new PhotonPlayer(0, string.Empty);
 	public static PhotonPlayer masterClient { get; private set; }
 	public static bool isMasterClient { get { return room != null && masterClient == player; } }
 	public static readonly NetworkingPeer networkingPeer = new NetworkingPeer();
@@ -191,7 +189,7 @@ public static class PhotonNetwork
 	{
 		int id = Convert.ToInt32(p["id"]);
 		if (id == player.ID) return player;
-		var other = new PhotonPlayer(false, id, Convert.ToString(p["name"]));
+		var other = new PhotonPlayer(id, Convert.ToString(p["name"]));
 		others.Add(other);
 		return other;
 	}
@@ -378,7 +376,7 @@ public class InputToEvent : UnityEngine.MonoBehaviour
 		{
 			goPointedAt = hit.collider.gameObject;
 			inputHitPos = hit.point;
-			if (Input.GetMouseButtonUp(0)) goPointedAt.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			if (Input.GetMouseButtonUp(0)) goPointedAt.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
 		}
 		else goPointedAt = null;
 	}

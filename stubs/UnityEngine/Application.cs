@@ -11,23 +11,16 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public enum DeviceType { Unknown, Handheld, Console, Desktop }
+	public enum DeviceType { Handheld, Desktop }
 
 	public enum NetworkLogLevel { Off, Informational, Full = 3 }
 
-	public enum KeyCode
-	{
-		None, Backspace, Tab, Return, Escape, Space,
-		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		UpArrow, DownArrow, LeftArrow, RightArrow, Mouse0, Mouse1
-	}
+	public enum KeyCode { A, B, S }
 
 	public static class Application
 	{
 		public static bool isEditor { get { return false; } }
 		public static bool isWebPlayer { get { return false; } }
-		public static string loadedLevelName { get; internal set; }
 
 		public static void LoadLevel(string name) { Engine.LoadScene(name, false); }
 		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Engine.QueueLoad(name); }

@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8, RGB24, RGBA32, ARGB32 }
+	public enum TextureFormat { ARGB32 }
 
 	public class Texture : Object
 	{
@@ -47,21 +47,17 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center;
 		public Vector3 size = Vector3.one;
 	}
 
 	public class AnimationClip : Object
 	{
-		public float length = 0.5f;
 	}
 
 	public class Animation : Behaviour
 	{
 		public AnimationClip clip;
 		public List<AnimationClip> clips = new List<AnimationClip>();
-		string playing;
-		float endTime;
 
 		public AnimationClip GetClip(string name) { return clips.FirstOrDefault(c => c.name == name); }
 
@@ -69,12 +65,10 @@ namespace UnityEngine
 		{
 			AnimationClip c = GetClip(name);
 			if (c == null) { Debug.LogWarning("The animation state " + name + " could not be played because it couldn't be found!"); return false; }
-			playing = name;
-			endTime = Time.time + c.length;
 			return true;
 		}
 
-		public void Rewind(string name) { if (playing == name) endTime = Time.time; }
+		public void Rewind(string name) { }
 	}
 
 	public class AudioClip : Object
@@ -150,7 +144,7 @@ namespace UnityEngine
 			foreach (BoxCollider box in Object.FindObjectsOfType(typeof(BoxCollider)))
 			{
 				if ((layerMask & (1 << box.gameObject.layer)) == 0) continue;
-				Vector3 s = box.transform.lossyScale, c = box.transform.position + box.center;
+				Vector3 s = box.transform.lossyScale, c = box.transform.position;
 				float hw = Mathf.Abs(box.size.x * s.x) / 2f, hh = Mathf.Abs(box.size.y * s.y) / 2f;
 				if (ray.origin.x < c.x - hw || ray.origin.x > c.x + hw || ray.origin.y < c.y - hh || ray.origin.y > c.y + hh) continue;
 				float d = c.z - ray.origin.z;

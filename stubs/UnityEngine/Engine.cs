@@ -43,7 +43,6 @@ namespace UnityEngine
 			pendingAwake.Clear();
 			loading = 0;
 			Time.time = 0f;
-			Time.frameCount = 0;
 		}
 
 		/// <summary>Loads a scene at once: objects built while it loads wake when it is whole.</summary>
@@ -58,7 +57,6 @@ namespace UnityEngine
 			if (!additive)
 				foreach (GameObject go in objects.ToArray())
 					if (!go.destroyed && go.transform.parent == null && !go.keep) Finish(go);
-			Application.loadedLevelName = name;
 			loading++;
 			try { build(); }
 			finally { loading--; }
@@ -152,7 +150,6 @@ namespace UnityEngine
 			}
 			Time.deltaTime = deltaTime;
 			Time.time += deltaTime;
-			Time.frameCount++;
 			Behaviour[] running = Running();
 			foreach (Behaviour b in running)
 				if (!b.started && b.running) { b.started = true; Messages.Call(b, "Start"); }
@@ -219,7 +216,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour Owner;
 		internal IEnumerator Routine;
-		internal bool done;
 		object waiting;
 		float until;
 
@@ -228,7 +224,6 @@ namespace UnityEngine
 			if (waiting is WaitForSeconds) return Time.time >= until;
 			if (waiting is AsyncOperation) return ((AsyncOperation)waiting).isDone;
 			if (waiting is WWW) return ((WWW)waiting).isDone;
-			if (waiting is Coroutine) return ((Coroutine)waiting).done;
 			return true;
 		}
 
@@ -239,7 +234,6 @@ namespace UnityEngine
 			catch (Exception e) { Debug.LogException(e); more = false; }
 			if (!more)
 			{
-				done = true;
 				Engine.coroutines.Remove(this);
 				return;
 			}
@@ -258,6 +252,5 @@ namespace UnityEngine
 	{
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
-		public static int frameCount { get; internal set; }
 	}
 }

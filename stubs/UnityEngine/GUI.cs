@@ -74,7 +74,6 @@ namespace UnityEngine
 		}
 
 		public static void Label(Rect position, string text) { Record("Label", position, text); }
-		public static void Label(Rect position, string text, GUIStyle style) { Label(position, text); }
 
 		public static bool Button(Rect position, string text)
 		{
@@ -82,16 +81,6 @@ namespace UnityEngine
 			return presses.Remove(text);
 		}
 		public static bool Button(Rect position, string text, GUIStyle style) { return Button(position, text); }
-
-		public static string TextField(Rect position, string text) { Record("TextField", position, text); return text; }
-		public static string TextField(Rect position, string text, GUIStyle style) { return TextField(position, text); }
-
-		public static bool Toggle(Rect position, bool value, string text)
-		{
-			Record("Toggle", position, text + (value ? " [x]" : " [ ]"));
-			return presses.Remove(text) ? !value : value;
-		}
-		public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Toggle(position, value, text); }
 
 		internal static void BeginArea(Rect r) { offset = new Vector2(r.x, r.y); }
 		internal static void EndArea() { offset = new Vector2(); }

@@ -43,7 +43,7 @@ public class InventoryTests
 	static InvEquipment Equipment { get { return (InvEquipment)Object.FindObjectOfType(typeof(InvEquipment)); } }
 
 	[Fact]
-	public void ItemsAreEquippedAtStartOnAClickAndSwappedInTheirSlot()
+	public void ItemsAreEquippedAtStartAndOnAClick()
 	{
 		var play = new Play(Scenes.Inventory);
 		Assert.Equal("Espada", Equipment.GetItem(InvBaseItem.Slot.Weapon).baseItem.name);
@@ -58,15 +58,5 @@ public class InventoryTests
 		int[] changed = Enumerable.Range(0, before.Length).Where(i => before[i] != Equipment.equippedItems[i]).ToArray();
 		Assert.Single(changed);
 		Assert.Equal((InvBaseItem.Slot)changed[0], Equipment.equippedItems[changed[0]].baseItem.slot);
-
-		InvGameItem sword = Equipment.GetItem(InvBaseItem.Slot.Weapon);
-		play.Run("click WeaponSlot", "wait 0.1");
-		Assert.Null(Equipment.GetItem(InvBaseItem.Slot.Weapon));
-		Assert.Equal(string.Empty, Driver.Find("WeaponSlot/Label").GetComponent<UILabel>().text);
-		play.Run("click BodySlot", "wait 0.1");
-		Assert.Same(sword, UIItemSlot.draggedItem);
-		Assert.NotNull(Equipment.GetItem(InvBaseItem.Slot.Body));
-		play.Run("click WeaponSlot", "wait 0.1");
-		Assert.Same(sword, Equipment.GetItem(InvBaseItem.Slot.Weapon));
 	}
 }

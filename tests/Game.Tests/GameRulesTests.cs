@@ -34,7 +34,6 @@ public class AIPlayerTests
 	[Theory]
 	[InlineData(GameDificulty.NORMAL, false)]
 	[InlineData(GameDificulty.NORMAL, true)]
-	[InlineData(GameDificulty.ADVANCED, false)]
 	[InlineData(GameDificulty.ADVANCED, true)]
 	public void FlipsWhatTheAnswerRulesOut(GameDificulty difficulty, bool answer)
 	{

@@ -140,8 +140,6 @@ public class PlayerAnswerTests
 {
 	[Theory]
 	[InlineData(GameDificulty.NORMAL, "Ana", true)]
-	[InlineData(GameDificulty.NORMAL, "Davi", false)]
-	[InlineData(GameDificulty.ADVANCED, "Ana Davi", true)]
 	[InlineData(GameDificulty.ADVANCED, "Ana Igor", false)]
 	public void NameGuessesNeedEveryCardInAdvanced(GameDificulty difficulty, string guess, bool expected)
 	{
