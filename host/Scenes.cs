@@ -224,17 +224,6 @@ public static class Scenes
 
 		ui.SoundMuteCheck = new[] { Checkbox("SoundMuteCheck", ui.transform, ui.gameObject, "ToggleSound"), Checkbox("SoundMuteCheckInGame", ui.transform, ui.gameObject, "ToggleSound") };
 
-		// The player's face cards, shown by both the board and the HUD.
-		var faces = new List<CardFacePlayer>();
-		for (int i = 0; i < 2; i++)
-		{
-			var face = Child("CardFacePlayer" + (i + 1), hud.transform).AddComponent<CardFacePlayer>();
-			Wire(face);
-			faces.Add(face);
-		}
-		hud.playerCards = faces;
-		Board3D.Instance.CardFaces = faces.ToArray();
-		hud.scoreBullets = Enumerable.Range(1, 3).Select(i => Child("ScoreBullet" + i, hud.transform).AddComponent<UISprite>()).ToList();
 		hud.powerUpsCheckbox = Checkbox("powerUpsCheckbox", hud.transform, hud.gameObject, "toglePowerUps");
 
 		Wire(ui);
@@ -250,9 +239,6 @@ public static class Scenes
 		Place(ui.LobbyFindGame.transform, ui.LobbyGameRoomGameNotFoundLabel);
 		Place(hud.hud, hud.continueButton, hud.chooseCardButton, hud.guessButtonNormal, hud.guessButtonAdvanced1, hud.guessButtonAdvanced2, hud.giveTip,
 			hud.time, hud.powerUpsCheckbox, hud.genderPanel, hud.skinPanel, hud.eyePanel, hud.hairPanel, hud.othePanel);
-		Place(hud.hud, faces.ToArray());
-		Place(hud.hud, hud.scoreBullets.ToArray());
-		foreach (UISprite bullet in hud.scoreBullets) bullet.gameObject.SetActive(false);
 		Place(hud.powerUpsPanel, hud.Stars, hud.flipCardButton, hud.bestQuestionButton, hud.extraQUestionButton);
 		Place(hud.answerQuestionPanel, hud.yesAnswer, hud.noAnswer, hud.opponentExtraQuestionLabel);
 		Place(hud.askQuestionPanel, hud.playerExtraQuestionLabel);
@@ -260,6 +246,19 @@ public static class Scenes
 		Place(hud.askQuestioNameAdvanced1Panel, hud.askQuestionAdvanced1Holder);
 		Place(hud.askQuestioNameAdvanced2Panel, hud.askQuestionAdvanced2Holder);
 		Place(hud.opponentCorrrectGuess, hud.opponentCorrectGuessHolder, hud.opponentCorrectGuessAdvanced1Holder, hud.opponentCorrectGuessAdvanced2Holder);
+
+		// The player's face cards, shown by both the board and the HUD, and the score bullets, unlit.
+		var faces = new List<CardFacePlayer>();
+		for (int i = 0; i < 2; i++)
+		{
+			var face = Child("CardFacePlayer" + (i + 1), hud.hud.transform).AddComponent<CardFacePlayer>();
+			Wire(face);
+			faces.Add(face);
+		}
+		hud.playerCards = faces;
+		Board3D.Instance.CardFaces = faces.ToArray();
+		hud.scoreBullets = Enumerable.Range(1, 3).Select(i => Child("ScoreBullet" + i, hud.hud.transform).AddComponent<UISprite>()).ToList();
+		foreach (UISprite bullet in hud.scoreBullets) bullet.gameObject.SetActive(false);
 
 		foreach (UIImageButton button in new[] { ui.MainScreenAccountButton, ui.MainScreenPurchaseButton, ui.MainScreenLoginButton, ui.LobbyGameRoomStartButton,
 			hud.continueButton, hud.chooseCardButton, hud.guessButtonNormal, hud.guessButtonAdvanced1, hud.guessButtonAdvanced2, hud.giveTip })
