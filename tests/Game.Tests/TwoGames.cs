@@ -134,13 +134,18 @@ public class TwoGames
 
 	public GameInstance Other(GameInstance game) { return game == A ? B : A; }
 
-	/// <summary>Both draw their cards and get past the draw; gives the game whose player asks first.</summary>
+	/// <summary>
+	/// Both draw their cards and get past the draw; gives the game whose player asks first. Each
+	/// game is ready until the master's StartRound reaches it, and a player's state before that is
+	/// the last round's, or the default ASKING.
+	/// </summary>
 	public GameInstance Draw()
 	{
 		Until(() => A.Get("CardSelection", "Instance").Card1Selected && B.Get("CardSelection", "Instance").Card1Selected);
 		A.Enqueue("send HUDController WaitOtherPlayersToStart");
-		Until(() => A.Me.CurrentState.ToString() + B.Me.CurrentState.ToString() == "ASKINGWAITING_QUESTION"
-			|| B.Me.CurrentState.ToString() + A.Me.CurrentState.ToString() == "ASKINGWAITING_QUESTION", B, "send HUDController WaitOtherPlayersToStart");
+		Until(() => !A.Get("GameMechanics", "Instance").ImReady && !B.Get("GameMechanics", "Instance").ImReady
+			&& (A.Me.CurrentState.ToString() + B.Me.CurrentState.ToString() == "ASKINGWAITING_QUESTION"
+			|| B.Me.CurrentState.ToString() + A.Me.CurrentState.ToString() == "ASKINGWAITING_QUESTION"), B, "send HUDController WaitOtherPlayersToStart");
 		return A.Me.CurrentState.ToString() == "ASKING" ? A : B;
 	}
 
