@@ -261,14 +261,14 @@ public class AIPlayer : Player
 
         if (cardsUp.Count == 1)
         {
-            questionAsked = new QuestionName(cardsUp[0].Name, cardsUp[0].Name);
+            questionAsked = lastQuestion = new QuestionName(cardsUp[0].Name, cardsUp[0].Name);
             InvokeEvent(PlayerEvent.ASKED_QUESTION, new object[] { this, questionAsked });
         }
         else if (cardsUp.Count == 2 && gameDificult == GameDificulty.ADVANCED)
         {
             // The two names are joined by a space. answerQuestion tests each hidden name with
             // Contains.
-            questionAsked = new QuestionName(cardsUp[0].Name + " " + cardsUp[1].Name, cardsUp[0].Name + " " + cardsUp[1].Name);
+            questionAsked = lastQuestion = new QuestionName(cardsUp[0].Name + " " + cardsUp[1].Name, cardsUp[0].Name + " " + cardsUp[1].Name);
             InvokeEvent(PlayerEvent.ASKED_QUESTION, new object[] { this, questionAsked });
         }
         else if (cardsUp.Count == lastCards && random.NextDouble() >= 0.7)
@@ -276,7 +276,7 @@ public class AIPlayer : Player
             if (gameDificult == GameDificulty.NORMAL)
             {
                 int cardPosition = random.Next(0, cardsUp.Count);
-                questionAsked = new QuestionName(cardsUp[cardPosition].Name, cardsUp[cardPosition].Name);
+                questionAsked = lastQuestion = new QuestionName(cardsUp[cardPosition].Name, cardsUp[cardPosition].Name);
                 InvokeEvent(PlayerEvent.ASKED_QUESTION, new object[] { this, questionAsked });
             }
             else if (gameDificult == GameDificulty.ADVANCED)
@@ -289,7 +289,7 @@ public class AIPlayer : Player
                     cardPosition2 = random.Next(0, cardsUp.Count);
                 }
 
-                questionAsked = new QuestionName(cardsUp[cardPosition1].Name + " " + cardsUp[cardPosition2].Name, cardsUp[cardPosition1].Name + " " + cardsUp[cardPosition2].Name);
+                questionAsked = lastQuestion = new QuestionName(cardsUp[cardPosition1].Name + " " + cardsUp[cardPosition2].Name, cardsUp[cardPosition1].Name + " " + cardsUp[cardPosition2].Name);
                 InvokeEvent(PlayerEvent.ASKED_QUESTION, new object[] { this, questionAsked });
             }
 
@@ -338,6 +338,25 @@ public class AIPlayer : Player
                 /// The settings here are to try choose a answear to help the player 
 
                 aiQuestion = (QuestionAI)questions.Find(FindBestQuestion);
+            }
+
+            // No unasked question has the target share: the one nearest an extreme is taken, and
+            // when every question was asked, names still up are guessed.
+            if (aiQuestion == null)
+            {
+                aiQuestion = (QuestionAI)questions.Find(FindBadQuestion);
+            }
+            if (aiQuestion == null)
+            {
+                Card first = cardsUp[random.Next(0, cardsUp.Count)];
+                string names = first.Name;
+                if (gameDificult == GameDificulty.ADVANCED)
+                {
+                    names += " " + cardsUp.Find(card => card.Name != first.Name).Name;
+                }
+                questionAsked = lastQuestion = new QuestionName(names, names);
+                InvokeEvent(PlayerEvent.ASKED_QUESTION, new object[] { this, questionAsked });
+                return;
             }
 
             // From now on, gender questions are scored and can be chosen.
@@ -426,7 +445,7 @@ public class AIPlayer : Player
     /// <param name="answer">If set to <c>true</c> answer.</param>
     public override void analyseAnswer(bool answer)
     {
-        Debug.LogWarning("[IAPlayer:AnalyseAnswer] -> lastQuestion -> " + lastQuestion.ToString() + "(QuestionPhysicalFeature)lastQuestion -> " + ((QuestionPhysicalFeature)lastQuestion).ToString());
+        Debug.LogWarning("[IAPlayer:AnalyseAnswer] -> lastQuestion -> " + lastQuestion.ToString() + "(QuestionPhysicalFeature)lastQuestion -> " + (lastQuestion as QuestionPhysicalFeature));
         if (answer)
         {
             // A yes removes cards without the feature only in NORMAL. In other difficulties a yes

@@ -166,7 +166,8 @@ public class CardSelection : MonoBehaviour
 		{
 			RotationQueue.Enqueue((int)RotationDirection.Clockwise);
 		}
-		InvokeRepeating("RotateToNext", 0.01f, 0.01f);
+		else
+			InvokeRepeating("RotateToNext", 0.01f, 0.01f);
 	}
 
 	public void Prev()
@@ -175,7 +176,8 @@ public class CardSelection : MonoBehaviour
 		{
 			RotationQueue.Enqueue((int)RotationDirection.CounterClockWise);
 		}
-		InvokeRepeating("RotateToPrev", 0.01f, 0.01f);
+		else
+			InvokeRepeating("RotateToPrev", 0.01f, 0.01f);
 	}
 
 	public bool isMoving()
@@ -299,7 +301,7 @@ public class CardSelection : MonoBehaviour
 	{
 		transform.Rotate(0.0f, Speed, 0.0f);
 
-		if (NextIndex() * (360 / Itens.Length) == Mathf.RoundToInt(transform.rotation.eulerAngles.y))
+		if (NextIndex() * (360 / Itens.Length) == Mathf.RoundToInt(transform.rotation.eulerAngles.y) % 360)
 		{
 			CancelInvoke("RotateToNext");
 
@@ -312,7 +314,7 @@ public class CardSelection : MonoBehaviour
 	{
 		transform.Rotate(0.0f, -Speed, 0.0f);
 
-		if (PrevIndex() * (360 / Itens.Length) == Mathf.RoundToInt(transform.rotation.eulerAngles.y))
+		if (PrevIndex() * (360 / Itens.Length) == Mathf.RoundToInt(transform.rotation.eulerAngles.y) % 360)
 		{
 			CancelInvoke("RotateToPrev");
 

@@ -30,7 +30,7 @@ public class EncodingUtils : MonoBehaviour
 	public static string DecodeEncodedNonAsciiCharacters(string pStr)
 	{
 		// decode 4 digit hex numbers until no characters left
-		return System.Text.RegularExpressions.Regex.Replace(pStr, @"\\u(?<Value>[a-zA-Z0-9]{4})",
+		return System.Text.RegularExpressions.Regex.Replace(pStr, @"\\u(?<Value>[a-fA-F0-9]{4})",
 			new System.Text.RegularExpressions.MatchEvaluator((System.Text.RegularExpressions.Match m) =>
 			{
 				return ((char)int.Parse (m.Groups["Value"].Value, NumberStyles.HexNumber)).ToString ();

@@ -91,7 +91,7 @@ public class EvleVioService : Session {
     public void AutoLogin()
     {
         if(PlayerPrefs.GetInt("CachedSession") == 1)
-            UserLogin(PlayerPrefs.GetString("CachedEmail"), PlayerPrefs.GetString("CachedPassword"));
+            UserLogin(PlayerPrefs.GetString("CachedEmail"), PlayerPrefs.GetString("CachedPassword"), true);
     }
 
     public void GameCoinsRegister(int coins, string guestNickname)
@@ -197,9 +197,10 @@ public class EvleVioService : Session {
         );
     }
 
-    public void UserLogin(string email, string pass)
+    // A cached login passes the password as it was sent, already encrypted.
+    public void UserLogin(string email, string pass, bool encrypted = false)
     {
-        string passEncrypt = EncryptPassword(pass);
+        string passEncrypt = encrypted ? pass : EncryptPassword(pass);
         string url = string.Format(UserLoginURL, WWW.EscapeURL(email.ToLower()), WWW.EscapeURL(passEncrypt));
 
         if (LogLevel == NetworkLogLevel.Informational || LogLevel == NetworkLogLevel.Full)
@@ -211,14 +212,18 @@ public class EvleVioService : Session {
                 if (LogLevel == NetworkLogLevel.Full)
                     Debug.Log("[Torrabex Center] -> User login response: " + www.text);
 
-                PlayerPrefs.SetString("CachedEmail", email.ToLower());
-                PlayerPrefs.SetString("CachedPassword", pass);
-
                 FlurryLogger.Instance.logEvent("Cara a Cara/Login");
-                
-                isLoggedIn = true;
-             
+
                 Create(www);
+
+                // Only a login that the service accepted is kept, and never the plain password.
+                if (isActive)
+                {
+                    PlayerPrefs.SetString("CachedEmail", email.ToLower());
+                    PlayerPrefs.SetString("CachedPassword", passEncrypt);
+
+                    isLoggedIn = true;
+                }
             }
         );
     }

@@ -40,8 +40,10 @@ public class Example : MonoBehaviour {
 	
 	private void RemoveRandom(){
 		List<FlexGUI> list = GUIController.Instance.FindScreen ("Exemplo").FindElement ("NewScrollView").GetElements ();
-		// The int overload excludes the max, so the index is 0 to Count - 1; on an empty list it
-		// returns 0 and indexing throws.
+		// The int overload excludes the max, so the index is 0 to Count - 1; an empty list has
+		// nothing to remove.
+		if (list.Count == 0)
+			return;
 		string name = list[UnityEngine.Random.Range(0, list.Count)].Name;
 		
 		GUIController.Instance.FindScreen ("Exemplo").FindElement ("NewScrollView").RemoveElement (name);

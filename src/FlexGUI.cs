@@ -311,6 +311,10 @@ public class FlexGUI : MonoBehaviour {
 						UseStyle = false;
 					}
 				}
+				else
+				{
+					UseStyle = false;
+				}
 			}
 		}
 		else
@@ -490,6 +494,9 @@ public class FlexGUI : MonoBehaviour {
 		{
 			if (Elements.ContainsKey(ElementName))
 			{
+				// Destroy waits for the end of the frame, so the child leaves the transform now, or
+				// Init would list it again.
+				Elements[ElementName].transform.parent = null;
 				Destroy(Elements[ElementName].gameObject);
 				Elements.Remove(ElementName);
 				transform.GetComponent<FlexGUI>().Init();

@@ -33,9 +33,7 @@ public class GUIScreen : FlexGUI
 		{
 			foreach (FlexGUI child in element.GetElements())
 			{
-				// A removed element stays listed until the next Init; a destroyed one is not drawn.
-				if (child)
-					DrawElements(child);
+				DrawElements(child);
 			}
 		}
 	}

@@ -117,9 +117,9 @@ public class GameMechanics : MonoBehaviour {
             // the same player everywhere.
             System.Array.Sort( playerArray, (p1,p2)=> p1.ID.CompareTo(p2.ID));
             foreach(PhotonPlayer networkPlayer in playerArray) {
-				// Both players' boards share cardsList's Card objects, so a flip on one board also
-				// sets IsDown on the other.
-				Player player = new Player(networkPlayer.name, new CardBoard(GameMechanics.Instance.cardsList));
+				// Each player gets cloned cards so that flipping on one board never shows on the
+				// other.
+				Player player = new Player(networkPlayer.name, new CardBoard(CloneCards(GameMechanics.Instance.cardsList)));
 				player.NetworkPlayer = networkPlayer;
 				player.IsMine = networkPlayer == PhotonNetwork.player;
 				GameMechanics.Instance.players.Add(player);

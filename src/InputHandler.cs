@@ -7,7 +7,7 @@ public class InputHandler : MonoBehaviour {
 	#region Singleton:InputHandler
 	
 	private static InputHandler instance = null;
-	public InputHandler Instance{
+	public static InputHandler Instance{
 		get{
 			if(instance == null)
 	        {

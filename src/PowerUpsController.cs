@@ -61,8 +61,8 @@ public class PowerUpsController : MonoBehaviour {
 			if(!opponent.cards.TrueForAll(item => item.hasFeature(question.PhysicalFeature)))
 				continue;
 				
-			if(question.PhysicalFeature == PhysicalFeatures.GENDER_MAN ||
-				question.PhysicalFeature == PhysicalFeatures.GENDER_WOMAN && GameMechanics.Instance.MyPlayer.isFirstQuestion)
+			if((question.PhysicalFeature == PhysicalFeatures.GENDER_MAN ||
+				question.PhysicalFeature == PhysicalFeatures.GENDER_WOMAN) && GameMechanics.Instance.MyPlayer.isFirstQuestion)
 				continue;
 				
 			int yes = 0, no = 0;
@@ -77,8 +77,8 @@ public class PowerUpsController : MonoBehaviour {
 			
 			
 			
-			//Pega a que derruba mais cartas para a maior soma dos downs. Parece meio instavel...
-			if(yes < minFlipped || no < minFlipped){
+			//Pega a que deixa menos cartas de pé na pior resposta.
+			if(Mathf.Max(yes, no) < minFlipped){
 				bestQuestion = question;
 				minFlipped = Mathf.Max(yes, no);
 			}

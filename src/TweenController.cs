@@ -93,6 +93,10 @@ public class TweenController : MonoBehaviour
 			State = UIState.Revealing;
 			
 			WaitingShow = true;
+
+			// A hide still playing is given up, or its count would end this show.
+			WaitingHide = false;
+			CurrentHideCount = 0;
 			
 			foreach(var tweener in UITweeners)
 			{

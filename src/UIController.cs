@@ -269,7 +269,7 @@ public class UIController : MonoBehaviour
 						if (string.IsNullOrEmpty(www.error))
 						{
 							Hashtable data = EvleVioService.Instance.JSONToHashtable(www.text);
-							if(data.ContainsKey("status"))
+							if(data != null && data.ContainsKey("status"))
 							{
 								if(data["status"].ToString() == "1")
 								{
@@ -495,13 +495,13 @@ public class UIController : MonoBehaviour
 	{
 		if(GameMechanics.Instance.CurrentGameDifucculty == GameDificulty.NORMAL)
 		{
-			if(PhotonNetwork.room != null)
+			if(!PhotonNetwork.isMasterClient)
 			{
 				FlurryLogger.Instance.logEvent ("Cara a Cara/Usuario logado/Multijogador/Jogo Normal/Encontrar Jogo/Entrar/Voltar");
 			}else{
 				FlurryLogger.Instance.logEvent ("Cara a Cara/Usuario logado/Multijogador/Jogo Normal/Criar Novo Jogo/Voltar");
 			}
-		}else if(PhotonNetwork.room != null)
+		}else if(!PhotonNetwork.isMasterClient)
 		{
 			FlurryLogger.Instance.logEvent ("Cara a Cara/Usuario logado/Multijogador/Jogo Avancado/Encontrar Jogo/Entrar/Voltar");
 		}else{
@@ -537,7 +537,7 @@ public class UIController : MonoBehaviour
 		{
 			FlurryLogger.Instance.logEvent ("Cara a Cara/Usuario logado/Multijogador/Jogo Normal/Encontrar Jogo/Voltar");
 		} else {
-			FlurryLogger.Instance.logEvent ("Cara a Cara/Usuario logado/Multijogador/Jogo Avacado/Encontrar Jogo/Voltar");			
+			FlurryLogger.Instance.logEvent ("Cara a Cara/Usuario logado/Multijogador/Jogo Avancado/Encontrar Jogo/Voltar");			
 		}
 
 		FSM.MoveBack ();
@@ -870,7 +870,7 @@ public class UIController : MonoBehaviour
 			(data) => {
 
 				if (PlayerPrefs.GetInt("CachedSession") == 1)
-					EvleVioService.Instance.UserLogin (PlayerPrefs.GetString("CachedEmail"), PlayerPrefs.GetString("CachedPassword"));
+					EvleVioService.Instance.UserLogin (PlayerPrefs.GetString("CachedEmail"), PlayerPrefs.GetString("CachedPassword"), true);
 				else
 					FSM.SendEvent ("OnNext");
 			}

@@ -43,9 +43,11 @@ public class AccountTests
 		play.Until(() => Play.Active("InformativePanel"), "type WelcomePanelEmailInput " + email, "type WelcomePanelPasswordInput errada", "send UIController TryLogin");
 		Assert.Equal("E-mail ou senha incorretos.", Label("InformativePanelDescription"));
 		Assert.Equal("Welcome", Play.State);
+		Assert.False(Service.IsLoggedIn);
 
 		play.Until(() => Play.State == "Login", "send UIController InformativePanelClose", "type WelcomePanelPasswordInput segredo", "send UIController TryLogin");
 		Assert.Equal(1, PlayerPrefs.GetInt(Constants.PlayerPrefsKey.SESSION));
+		Assert.DoesNotContain("segredo", System.IO.File.ReadAllText(prefs));
 
 		// The next start logs in at once from the cached session.
 		play = new Play(prefs: prefs).Until(() => Play.State == "UserAccount");
@@ -196,6 +198,10 @@ public class AccountTests
 		play.Until(() => Service.UserBillingBalance == 500, "send HUDController askBestQuestion");
 		Assert.True(Play.Active("askQuestionPanel"));
 		Assert.True(Play.Computer.getRightAnswer(HUDController.Instance.lastAskedQuestion));
+		// Of the questions the computer's card says yes to, it leaves the fewest cards up whatever the answer.
+		System.Func<Question, int> worst = q => { int yes = Play.Me.Board.UpSideCards.Count(c => c.hasFeature(((QuestionPhysicalFeature)q).PhysicalFeature)); return System.Math.Max(yes, Play.Me.Board.NumUpSideCards - yes); };
+		Assert.Equal(GameMechanics.Instance.questionList.Where(q => Play.Computer.getRightAnswer(q) && q.PhysicalFeature != PhysicalFeatures.GENDER_MAN
+			&& q.PhysicalFeature != PhysicalFeatures.GENDER_WOMAN).Min(worst), worst(HUDController.Instance.lastAskedQuestion));
 
 		play.Run("send HUDController closeWindow", "check powerUpsCheckbox on", "wait 0.5");
 		Assert.False(HUDController.Instance.flipCardButton.isEnabled);

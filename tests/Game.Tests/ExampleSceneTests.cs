@@ -14,13 +14,15 @@ public class FlexGuiTests
 		Assert.Empty(Drawn("Voltar"));
 		FlexGUI scroll = GUIController.Instance.FindScreen("Exemplo").FindElement("NewScrollView");
 
-		play.Run("key A", "wait 0.1", "key A", "wait 0.1", "key A", "wait 0.1");
+		play.Run("key B", "wait 0.1", "key A", "wait 0.1", "key A", "wait 0.1", "key A", "wait 0.1");
+		Assert.DoesNotContain("Exception", play.Output.ToString());
 		Assert.Equal(3, scroll.transform.childCount);
 		Assert.Equal(3, Drawn("Novo").Length);
 		// A label sits in the scroll view, which is centred on the screen: 1024 x 768 gives (307.2, 153.6).
 		Assert.Equal("(x:307, y:154, w:410, h:14)", Drawn("Novo")[0].Rect.ToString());
 		play.Run("key B", "wait 0.1");
 		Assert.Equal(2, scroll.transform.childCount);
+		Assert.Equal(2, scroll.GetElements().Count);
 		Assert.Equal(2, Drawn("Novo").Length);
 
 		play.Run("screen 800 600", "wait 0.1");

@@ -61,6 +61,21 @@ public class AIPlayerTests
 		foreach (Card card in ai.Board.Cards.Skip(left)) ai.Board.flipDownWithName(card.Name);
 		ai.askAQuestion();
 		Assert.Equal(guess, ((QuestionName)asked[0]).Name);
+		ai.analyseAnswer(false);
+		Assert.DoesNotContain(ai.Board.UpSideCards, c => c.Name == guess);
+	}
+
+	[Fact]
+	public void GuessesNamesOnceEveryQuestionWasAsked()
+	{
+		AIPlayer ai = Computer(GameDificulty.ADVANCED);
+		for (int i = 0; i <= ai.Questions.Count; i++)
+		{
+			ai.askAQuestion();
+			if (asked[i] is QuestionPhysicalFeature) ai.analyseAnswer(true);
+		}
+		Assert.IsType<QuestionName>(asked.Last());
+		Assert.Equal(2, ((QuestionName)asked.Last()).Name.Split(' ').Length);
 	}
 }
 
@@ -92,5 +107,15 @@ public class TweenControllerTests
 		Engine.Step(0.15f);
 		Assert.Equal(TweenController.UIState.Hid, tween.State);
 		Assert.False(go.activeSelf);
+
+		// Shown again halfway through hiding, it stays shown.
+		tween.Show();
+		Engine.Step(0.25f);
+		tween.Hide();
+		Engine.Step(0.1f);
+		tween.Show();
+		Engine.Step(0.15f);
+		Assert.Equal(TweenController.UIState.Revealed, tween.State);
+		Assert.True(go.activeSelf);
 	}
 }

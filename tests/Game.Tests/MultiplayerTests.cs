@@ -70,6 +70,7 @@ public class MultiplayerMatchTests
 
 		games.Until(() => State(asker) == "ASKING" && State(other) == "WAITING_QUESTION", asker, "send HUDController closeWindow", "click Card05", "send HUDController extraQuestion");
 		Assert.True(other.Get("GameMechanics", "Instance").PlayerTurn.hasExtraQuestion);
+		Assert.Equal(24, asker.Get("GameMechanics", "Instance").Opponent.Board.UpSideCards.Count);
 		games.Until(() => State(other) == "ANSWERING", asker, "send HUDController openOtherMenu", "click Question15", "send HUDController askQuestion");
 		games.Until(() => State(asker) == "FLIPPING_CARDS", other, "send HUDController answerQuestion");
 		games.Until(() => State(other) == "ASKING", asker, "send HUDController finishFlipping");

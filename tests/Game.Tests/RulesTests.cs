@@ -174,6 +174,7 @@ public class UtilityTests
 	{
 		Assert.Equal("900150983cd24fb0d6963f7d28e17f72", EncodingUtils.md5("abc"));
 		Assert.Equal("Jo\u00e3o", EncodingUtils.DecodeEncodedNonAsciiCharacters("Jo\\u00e3o"));
+		Assert.Equal("C:\\users", EncodingUtils.DecodeEncodedNonAsciiCharacters("C:\\users"));
 	}
 
 	[Fact]
