@@ -73,7 +73,7 @@ public class CardSelection : MonoBehaviour
 
 		if (GameMechanics.Instance.CurrentGameMode == GameMode.MULTI_PLAYER)
 		{
-			Invoke("SelectCard", 5.0f);
+			Invoke("SelectCard", Constants.MAX_TIME_TO_SORT_CARD);
 		}
 		if (Verbose)
 		{
@@ -266,7 +266,7 @@ public class CardSelection : MonoBehaviour
 
 					if (GameMechanics.Instance.CurrentGameMode == GameMode.MULTI_PLAYER)
 					{
-						Invoke("SelectCard", 5.0f);
+						Invoke("SelectCard", Constants.MAX_TIME_TO_SORT_CARD);
 					}
 
 					if (Verbose)

@@ -79,7 +79,7 @@ public class Client : Photon.MonoBehaviour
         if(PhotonNetwork.isMasterClient)
         {
             // Precisamos de dois clientes para o jogo começar.
-            if (PhotonNetwork.playerList.Length == 2)
+            if (PhotonNetwork.playerList.Length == Constants.MAX_PLAYERS)
             {
                 // Envia o rpc para todos da sala que vai começar o jogo.
                 NetworkEvents.Instance.photonView.RPC("StartGame", PhotonTargets.All);

@@ -69,17 +69,17 @@ public class EvleVioService : Session {
 
     void Awake()
     {
-        if (!PlayerPrefs.HasKey("CachedSession"))
+        if (!PlayerPrefs.HasKey(Constants.PlayerPrefsKey.SESSION))
         {
-            PlayerPrefs.SetInt("CachedSession", 0);
+            PlayerPrefs.SetInt(Constants.PlayerPrefsKey.SESSION, 0);
         }
-        if (!PlayerPrefs.HasKey("CachedEmail"))
+        if (!PlayerPrefs.HasKey(Constants.PlayerPrefsKey.EMAIL))
         {
-            PlayerPrefs.SetString("CachedEmail", string.Empty);
+            PlayerPrefs.SetString(Constants.PlayerPrefsKey.EMAIL, string.Empty);
         }
-        if (!PlayerPrefs.HasKey("CachedPassword"))
+        if (!PlayerPrefs.HasKey(Constants.PlayerPrefsKey.PASSWORD))
         {
-            PlayerPrefs.SetString("CachedPassword", string.Empty);
+            PlayerPrefs.SetString(Constants.PlayerPrefsKey.PASSWORD, string.Empty);
         }
     }
 
@@ -90,8 +90,8 @@ public class EvleVioService : Session {
 
     public void AutoLogin()
     {
-        if(PlayerPrefs.GetInt("CachedSession") == 1)
-            UserLogin(PlayerPrefs.GetString("CachedEmail"), PlayerPrefs.GetString("CachedPassword"), true);
+        if(PlayerPrefs.GetInt(Constants.PlayerPrefsKey.SESSION) == 1)
+            UserLogin(PlayerPrefs.GetString(Constants.PlayerPrefsKey.EMAIL), PlayerPrefs.GetString(Constants.PlayerPrefsKey.PASSWORD), true);
     }
 
     public void GameCoinsRegister(int coins, string guestNickname)
@@ -219,8 +219,8 @@ public class EvleVioService : Session {
                 // Only a login that the service accepted is kept, and never the plain password.
                 if (isActive)
                 {
-                    PlayerPrefs.SetString("CachedEmail", email.ToLower());
-                    PlayerPrefs.SetString("CachedPassword", passEncrypt);
+                    PlayerPrefs.SetString(Constants.PlayerPrefsKey.EMAIL, email.ToLower());
+                    PlayerPrefs.SetString(Constants.PlayerPrefsKey.PASSWORD, passEncrypt);
 
                     isLoggedIn = true;
                 }
@@ -451,7 +451,7 @@ public class EvleVioService : Session {
     
     private string FillBaseURL(RequestType type)
     {
-        string baseURL = string.Format(BaseURL, WWW.EscapeURL("2"), 1, 7, 
+        string baseURL = string.Format(BaseURL, WWW.EscapeURL(Constants.Plataform), Constants.CURRENT_VERSION, Constants.GAME_ID, 
                                             WWW.EscapeURL(SystemInfo.deviceUniqueIdentifier.ToString()), WWW.EscapeURL(type.ToString()));
 
         if (LogLevel == NetworkLogLevel.Full)

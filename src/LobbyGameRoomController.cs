@@ -9,7 +9,7 @@ public class LobbyGameRoomController : MonoBehaviour {
             m_Room = value;
             NameLabel.text = m_Room.name;
             // Rooms hold two players, so "1/2" means one seat free.
-            PlayerCountLabel.text = m_Room.playerCount + "/" + 2;
+            PlayerCountLabel.text = m_Room.playerCount + "/" + Constants.MAX_PLAYERS;
         }
     }
     public UILabel NameLabel;

@@ -13,7 +13,7 @@ public class LobbyPlayerController : MonoBehaviour {
             // Players are matched by name, so the local player always shows the "2" icon; remote
             // players keep whatever icon was set before.
             if(m_Player.name == PhotonNetwork.playerName) {
-                SetPlataform("2");
+                SetPlataform(Constants.Plataform);
             }
         }
     }
@@ -43,22 +43,22 @@ public class LobbyPlayerController : MonoBehaviour {
     /// </summary>
     public void SetPlataform(string plataform) {
         switch(plataform) {
-            case "2":
+            case Constants.PlataformType.Android:
                 PlatformIcon.spriteName = "sprIconAndroid";
                 break;
-            case "21":
+            case Constants.PlataformType.AndroidTablets:
                 PlatformIcon.spriteName = "sprIconAndroid";
                 break;
-            case "3":
+            case Constants.PlataformType.Facebook:
                 PlatformIcon.spriteName = "sprIconFacebook";
                 break;
-            case "4":
+            case Constants.PlataformType.Chrome:
                 PlatformIcon.spriteName = "sprIconChrome";
                 break;
-            case "11":
+            case Constants.PlataformType.iPad:
                 PlatformIcon.spriteName = "sprIconApple";
                 break;
-            case "1":
+            case Constants.PlataformType.iPhone:
                 PlatformIcon.spriteName = "sprIconApple";
                 break;
             default: 

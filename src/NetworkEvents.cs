@@ -240,7 +240,7 @@ public class NetworkEvents : Photon.MonoBehaviour {
         {
             Debug.Log("[NetworkEvents] -> Player name " + info.sender.name + " requesting type of your platform.");
         }
-        photonView.RPC("ResponsePlataform", info.sender, "2");
+        photonView.RPC("ResponsePlataform", info.sender, Constants.Plataform);
     }
 
     /// <summary>

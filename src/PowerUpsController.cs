@@ -44,7 +44,7 @@ public class PowerUpsController : MonoBehaviour {
 		FlurryLogger.Instance.logEvent("Jogo/Superpoderes/Derrubar 1 Carta/Usar Poder");
 		//Linha inserida para debitar a quantidade de moedas necessárias
 		//especificadas no powerup item
-		EvleVioService.Instance.ExpendCoins("200_EXPEND_COINS");
+		EvleVioService.Instance.ExpendCoins(Constants.BillingExpendCoins.EXPEND_COINS_200);
 	}
 	
 	/** Usa uma questão que derruba a maioria das possibilidades */
@@ -88,7 +88,7 @@ public class PowerUpsController : MonoBehaviour {
 		usedThisTurn.Add(PowerUp.BEST_QUESTION);
 		//Linha inserida para debitar a quantidade de moedas necessárias
 		//especificadas no powerup item
-		EvleVioService.Instance.ExpendCoins("300_EXPEND_COINS");
+		EvleVioService.Instance.ExpendCoins(Constants.BillingExpendCoins.EXPEND_COINS_300);
 		return bestQuestion == null ? GameMechanics.Instance.MyPlayer.QuestionsAked[Random.Range(0, GameMechanics.Instance.MyPlayer.QuestionsAked.Count)] : bestQuestion;
 		
 	}
@@ -100,7 +100,7 @@ public class PowerUpsController : MonoBehaviour {
 		GameMechanics.Instance.setExtraQuestion();
 		//Linha inserida para debitar a quantidade de moedas necessárias
 		//especificadas no powerup item
-		EvleVioService.Instance.ExpendCoins("1000_EXPEND_COINS");
+		EvleVioService.Instance.ExpendCoins(Constants.BillingExpendCoins.EXPEND_COINS_1000);
 	}
 	
 	/** Da reset em todos os poderes! */

@@ -153,7 +153,7 @@ public abstract class Session : MonoBehaviour {
                         // The flag is set only after every field is filled, so getters never
                         // expose a half-built session.
                         m_isActive = true;
-                        PlayerPrefs.SetInt("CachedSession", 1);
+                        PlayerPrefs.SetInt(Constants.PlayerPrefsKey.SESSION, 1);
                         // The game catalogue is requested only after the session is active, since
                         // the request may need the access token.
                         EvleVioService.Instance.GetGames(null);
@@ -197,7 +197,7 @@ public abstract class Session : MonoBehaviour {
             m_AccessToken = m_UserName = m_UserNickName = string.Empty;
             m_UserId = m_UserBillingBalance = 0;
             m_UserBillingPurchased = null;
-            PlayerPrefs.SetInt("CachedSession", 0);
+            PlayerPrefs.SetInt(Constants.PlayerPrefsKey.SESSION, 0);
             // Clearing the catalogue makes GameBox.CheckButtons hide both buttons until a new
             // session loads games.
             AvailableGames.Clear();

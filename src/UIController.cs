@@ -476,7 +476,7 @@ public class UIController : MonoBehaviour
 		string currentGameModeLabel = GameMechanics.Instance.CurrentGameDifucculty == GameDificulty.ADVANCED ? "AVANÇADO" : "NORMAL";
 
 		PhotonNetwork.CreateRoom (string.Format ("[{0}] - Jogo do {1}", currentGameModeLabel, PhotonNetwork.playerName), 
-								  true, true, 2);
+								  true, true, Constants.MAX_PLAYERS);
 
 		if(GameMechanics.Instance.CurrentGameDifucculty == GameDificulty.NORMAL)
 		{
@@ -601,7 +601,7 @@ public class UIController : MonoBehaviour
 		lobbyPlayerController.Player = player;
 		
 		LobbyPlayerList.Add(lobbyPlayerController.Player.name, lobbyPlayerController);
-		LobbyGameRoomPlayerAmount.text = string.Format("{0} DE {1}", PhotonNetwork.playerList.Length.ToString(), 2.ToString());
+		LobbyGameRoomPlayerAmount.text = string.Format("{0} DE {1}", PhotonNetwork.playerList.Length.ToString(), Constants.MAX_PLAYERS.ToString());
 		
 		//Request Plataform
 		NetworkEvents.Instance.photonView.RPC("RequestPlataform", player);
@@ -609,7 +609,7 @@ public class UIController : MonoBehaviour
 		//Master Client Actions
 		if(PhotonNetwork.isMasterClient)
 		{
-			if(PhotonNetwork.playerList.Length == 2)
+			if(PhotonNetwork.playerList.Length == Constants.MAX_PLAYERS)
 			{
 				LobbyGameRoomStartButton.gameObject.SetActive(true);
 				LobbyGameRoomMinPlayerDesc.gameObject.SetActive(false);
@@ -635,12 +635,12 @@ public class UIController : MonoBehaviour
 			LobbyPlayerParent.repositionNow = true;
 		}
 		
-		LobbyGameRoomPlayerAmount.text = string.Format("{0} DE {1}", PhotonNetwork.playerList.Length.ToString(), 2.ToString());
+		LobbyGameRoomPlayerAmount.text = string.Format("{0} DE {1}", PhotonNetwork.playerList.Length.ToString(), Constants.MAX_PLAYERS.ToString());
 		
 		//Master Client Actions
 		if(PhotonNetwork.isMasterClient)
 		{
-			if(PhotonNetwork.playerList.Length == 2)
+			if(PhotonNetwork.playerList.Length == Constants.MAX_PLAYERS)
 			{
 				LobbyGameRoomStartButton.gameObject.SetActive(true);
 				LobbyGameRoomMinPlayerDesc.gameObject.SetActive(false);
@@ -869,8 +869,8 @@ public class UIController : MonoBehaviour
 		State StateInit = FSM.CreateState ("Init", 
 			(data) => {
 
-				if (PlayerPrefs.GetInt("CachedSession") == 1)
-					EvleVioService.Instance.UserLogin (PlayerPrefs.GetString("CachedEmail"), PlayerPrefs.GetString("CachedPassword"), true);
+				if (PlayerPrefs.GetInt(Constants.PlayerPrefsKey.SESSION) == 1)
+					EvleVioService.Instance.UserLogin (PlayerPrefs.GetString(Constants.PlayerPrefsKey.EMAIL), PlayerPrefs.GetString(Constants.PlayerPrefsKey.PASSWORD), true);
 				else
 					FSM.SendEvent ("OnNext");
 			}
@@ -942,7 +942,7 @@ public class UIController : MonoBehaviour
 				EditAccountPanel.gameObject.SetActive(true);
 
 				//Set Info
-				UserEditPanelEmailInput.text = PlayerPrefs.GetString("CachedEmail");
+				UserEditPanelEmailInput.text = PlayerPrefs.GetString(Constants.PlayerPrefsKey.EMAIL);
 				UserEditPanelNicknameInput.text = EvleVioService.Instance.UserNickName;
 				UserEditPanelNameInput.text = EvleVioService.Instance.UserName;
 
@@ -1079,7 +1079,7 @@ public class UIController : MonoBehaviour
 				LobbyGameRoom.SetActive(true);
 				LobbyGameRoomName.text = PhotonNetwork.room.name;
 				LobbyGameRoomUserName.text = PhotonNetwork.playerName;
-				LobbyGameRoomPlayerAmount.text = PhotonNetwork.playerList.Length.ToString() + " DE " + 2.ToString();
+				LobbyGameRoomPlayerAmount.text = PhotonNetwork.playerList.Length.ToString() + " DE " + Constants.MAX_PLAYERS.ToString();
 			},
 			null,
 			(data) => {
