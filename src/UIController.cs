@@ -137,7 +137,7 @@ public class UIController : MonoBehaviour
 
 	private void TryLogin(GameObject sender)
 	{
-		ToggleLockPanel(true, "Conectando...");
+		ToggleLockPanel(true, TextStrings.LOGIN_CONNECTING);
 
 		//TorrabexGlobal Login
 		EvleVioService.Instance.UserLogin (WelcomePanelEmailInput.text, WelcomePanelPasswordInput.text);
@@ -145,7 +145,7 @@ public class UIController : MonoBehaviour
 
 	private void ForgotPass(GameObject sender)
 	{
-		ToggleLockPanel(true, "Conectando...");
+		ToggleLockPanel(true, TextStrings.GENERAL_CONNECTING);
 
 		//Password Recovery
 		EvleVioService.Instance.UserForgotPass(WelcomePanelEmailInput.text, 
@@ -160,9 +160,9 @@ public class UIController : MonoBehaviour
 					{
 						if(Convert.ToInt32(data["status"]) == 1)
 						{
-							ToggleInformativePanel(true, "Esqueceu a senha?", data["desc"].ToString());
+							ToggleInformativePanel(true, TextStrings.FORGOT_PASS_TITLE, data["desc"].ToString());
 						} else {
-							ToggleInformativePanel(true, "Esqueceu a senha?", data["desc"].ToString());
+							ToggleInformativePanel(true, TextStrings.FORGOT_PASS_TITLE, data["desc"].ToString());
 						}
 					}
 				} else {
@@ -210,7 +210,7 @@ public class UIController : MonoBehaviour
 
 	private void SwapAccount(GameObject sender)
 	{
-		ToggleLockPanel(true, "Aguarde...");
+		ToggleLockPanel(true, TextStrings.LOGOUT_CONNECTING);
 		EvleVioService.Instance.UserLogOut ();
 	}
 
@@ -256,7 +256,7 @@ public class UIController : MonoBehaviour
 
 			if (RegisterPanelPasswordInput.text.Trim () != string.Empty)
 			{
-				ToggleLockPanel (true, "Conectando...");
+				ToggleLockPanel (true, TextStrings.REGISTER_CONNECTING);
 
 				Debug.Log("RegisterPanelNameInput: " + RegisterPanelNameInput.text);
 
@@ -275,7 +275,7 @@ public class UIController : MonoBehaviour
 								{
 									FlurryLogger.Instance.logEvent ("Criar conta/Aceito/Aceito");
 
-									ToggleLockPanel(true, "Conectando...");
+									ToggleLockPanel(true, TextStrings.LOGIN_CONNECTING);
 									EvleVioService.Instance.UserLogin(RegisterPanelEmailInput.text, RegisterPanelPasswordInput.text);
 
 									RegisterPanelPasswordInput.text = string.Empty;
@@ -285,22 +285,22 @@ public class UIController : MonoBehaviour
 									RegisterPanelConfirmPasswordInput.text = string.Empty;
 									RegisterPanelNewsletterCheck.isChecked = false;
 								} else {
-									ToggleInformativePanel(true, "Não foi possível realizar o seu registro.", data["desc"].ToString());
+									ToggleInformativePanel(true, TextStrings.REGISTER_FAIL, data["desc"].ToString());
 									hadRegisterError = true;
 								}
 							}
 						} else {
-							ToggleInformativePanel(true, "Não foi possível realizar o seu registro.", www.error);
+							ToggleInformativePanel(true, TextStrings.REGISTER_FAIL, www.error);
 							hadRegisterError = true;
 						}
 					}
 					);
 			} else {
-				ToggleInformativePanel(true, "Não foi possível realizar o seu registro.", "A senha não pode ser vazia, por favor digite uma senha.");
+				ToggleInformativePanel(true, TextStrings.REGISTER_FAIL, TextStrings.REGISTER_FAIL_PASS_CANT_BE_EMPTY);
 				hadRegisterError = true;
 			}
 		} else {
-			ToggleInformativePanel(true, "Não foi possível realizar o seu registro.", "A confirmação de senha não é igual a senha.");
+			ToggleInformativePanel(true, TextStrings.REGISTER_FAIL, TextStrings.REGISTER_FAIL_PASS_MUST_BE_EQUAL);
 			hadRegisterError = true;
 		}
 	}
@@ -443,7 +443,7 @@ public class UIController : MonoBehaviour
 	//User Edit Panel
 	private void UserEditPanelAccepted(GameObject sender)
 	{
-		ToggleLockPanel(true, "Aguarde...");
+		ToggleLockPanel(true, TextStrings.EDIT_USER_ACCOUNT_CONNECTING);
 		
 		EvleVioService.Instance.UserEdit (UserEditPanelNameInput.text, UserEditPanelNicknameInput.text,
                           UserEditPanelEmailInput.text, UserEditPanelNewsletterCheck.isChecked,
@@ -458,7 +458,7 @@ public class UIController : MonoBehaviour
 	//LogOut
 	private void LogOut(GameObject sender)
 	{
-		ToggleLockPanel(true, "Aguarde...");
+		ToggleLockPanel(true, TextStrings.LOGOUT_CONNECTING);
 
 		EvleVioService.Instance.UserLogOut ();
 	}
@@ -471,11 +471,11 @@ public class UIController : MonoBehaviour
 
 	private void LobbyMultiplayerCreateGame(GameObject sender)
 	{
-		ToggleLockPanel(true, "Criando a sala...");
+		ToggleLockPanel(true, TextStrings.PHOTON_CREATING_GAME_ROOM);
 
-		string currentGameModeLabel = GameMechanics.Instance.CurrentGameDifucculty == GameDificulty.ADVANCED ? "AVANÇADO" : "NORMAL";
+		string currentGameModeLabel = GameMechanics.Instance.CurrentGameDifucculty == GameDificulty.ADVANCED ? TextStrings.PHOTON_ROOM_TAG_ADVANCED : TextStrings.PHOTON_ROOM_TAG_NORMAL;
 
-		PhotonNetwork.CreateRoom (string.Format ("[{0}] - Jogo do {1}", currentGameModeLabel, PhotonNetwork.playerName), 
+		PhotonNetwork.CreateRoom (string.Format (TextStrings.PHOTON_ROOM_NAME, currentGameModeLabel, PhotonNetwork.playerName), 
 								  true, true, Constants.MAX_PLAYERS);
 
 		if(GameMechanics.Instance.CurrentGameDifucculty == GameDificulty.NORMAL)
@@ -522,7 +522,7 @@ public class UIController : MonoBehaviour
 				FlurryLogger.Instance.logEvent ("Cara a Cara/Usuario logado/Multijogador/Jogo Avancado/Encontrar Jogo");			
 			}
 
-			ToggleLockPanel(true, "Entrando na sala...");
+			ToggleLockPanel(true, TextStrings.PHOTON_JOIN_GAME_ROOM);
 			PhotonNetwork.JoinRoom (SelectedRoom);
 		}
 	}
@@ -601,7 +601,7 @@ public class UIController : MonoBehaviour
 		lobbyPlayerController.Player = player;
 		
 		LobbyPlayerList.Add(lobbyPlayerController.Player.name, lobbyPlayerController);
-		LobbyGameRoomPlayerAmount.text = string.Format("{0} DE {1}", PhotonNetwork.playerList.Length.ToString(), Constants.MAX_PLAYERS.ToString());
+		LobbyGameRoomPlayerAmount.text = string.Format(TextStrings.PHOTON_GAME_ROOM_PLAYER_COUNT, PhotonNetwork.playerList.Length.ToString(), Constants.MAX_PLAYERS.ToString());
 		
 		//Request Plataform
 		NetworkEvents.Instance.photonView.RPC("RequestPlataform", player);
@@ -635,7 +635,7 @@ public class UIController : MonoBehaviour
 			LobbyPlayerParent.repositionNow = true;
 		}
 		
-		LobbyGameRoomPlayerAmount.text = string.Format("{0} DE {1}", PhotonNetwork.playerList.Length.ToString(), Constants.MAX_PLAYERS.ToString());
+		LobbyGameRoomPlayerAmount.text = string.Format(TextStrings.PHOTON_GAME_ROOM_PLAYER_COUNT, PhotonNetwork.playerList.Length.ToString(), Constants.MAX_PLAYERS.ToString());
 		
 		//Master Client Actions
 		if(PhotonNetwork.isMasterClient)
@@ -707,7 +707,7 @@ public class UIController : MonoBehaviour
 	{
 		ToggleLockPanel(false, string.Empty);
 
-		ToggleInformativePanel(true, "Não foi possível entrar na sala.", string.Empty);
+		ToggleInformativePanel(true, TextStrings.PHOTON_JOIN_GAME_ROOM_FAIL, string.Empty);
 	}
 	
 	public void Client_OnReceivedRoomList ()
@@ -725,7 +725,7 @@ public class UIController : MonoBehaviour
 		{
 			foreach(RoomInfo roomInfo in PhotonNetwork.GetRoomList ())
 			{
-				string modeLabel = GameMechanics.Instance.CurrentGameDifucculty == GameDificulty.ADVANCED ? "AVANÇADO" : "NORMAL";
+				string modeLabel = GameMechanics.Instance.CurrentGameDifucculty == GameDificulty.ADVANCED ? TextStrings.PHOTON_ROOM_TAG_ADVANCED : TextStrings.PHOTON_ROOM_TAG_NORMAL;
 
 				if (roomInfo.name.Contains(modeLabel) && roomInfo.visible)
 				{
@@ -772,12 +772,12 @@ public class UIController : MonoBehaviour
 
 	public void Client_OnConnectedToMaster()
 	{
-		ToggleLockPanel(true, "Conectado ao servidor master.");
+		ToggleLockPanel(true, TextStrings.PHOTON_MASTER_SERVER_CONNECTED);
 	}
 	
 	public void Client_OnConnectedToPhoton()
 	{
-		ToggleLockPanel(true, "Conectado ao servidor.");
+		ToggleLockPanel(true, TextStrings.PHOTON_SERVER_CONNECTED);
 	}
 
 	public void Client_OnDisconnectedFromPhoton()
@@ -789,7 +789,7 @@ public class UIController : MonoBehaviour
 	{
 		ToggleLockPanel(false, string.Empty);
 
-		ToggleInformativePanel(true, "Não foi possível conectar ao servidor.", error.ToString());
+		ToggleInformativePanel(true, TextStrings.PHOTON_SERVER_CONNECT_FAIL, error.ToString());
 	}
 
 	public void Client_CantConnectToPhotonUserLogOut()
@@ -815,7 +815,7 @@ public class UIController : MonoBehaviour
 	{
 		ToggleLockPanel(false, string.Empty);
 
-		ToggleInformativePanel(true, "Não foi possível realizar o seu login.", data["desc"].ToString());
+		ToggleInformativePanel(true, TextStrings.LOGIN_FAIL, data["desc"].ToString());
 
 		FSM.SendEvent ("OnNext");
 	}
@@ -832,7 +832,7 @@ public class UIController : MonoBehaviour
 		ToggleLockPanel(false, string.Empty);
 
 		if (FSM.HasCurrentState ("UserEdit")) {
-						ToggleInformativePanel (true, "As informações da sua conta foram alteradas com sucesso.", string.Empty);
+						ToggleInformativePanel (true, TextStrings.EDIT_USER_ACCOUNT_SUCCESS, string.Empty);
 		}
 	}
 
@@ -840,7 +840,7 @@ public class UIController : MonoBehaviour
 	{
 		ToggleLockPanel(false, string.Empty);
 
-		ToggleInformativePanel(true, "Não foi possível alterar as informações da sua conta.", data["desc"].ToString());
+		ToggleInformativePanel(true, TextStrings.EDIT_USER_ACCOUNT_FAIL, data["desc"].ToString());
 	}
 
 	// ## NETWORK METHODS ## //
@@ -1049,7 +1049,7 @@ public class UIController : MonoBehaviour
 				if (!PhotonNetwork.connected)
 				{
 					//Log In Photon Server
-					ToggleLockPanel(true, "Conectando...");
+					ToggleLockPanel(true, TextStrings.PHOTON_SERVER_CONNECTING);
 					Client.Instance.Connect();
 				}
 
