@@ -23,7 +23,7 @@ public class CardBoard {
 	public void flipDownWithFeature(int physicalFeatures)
 	{
 		Debug.LogError("[CAR BOARD] -> flip down with feature. Feature: " + ((PhysicalFeatures)physicalFeatures).ToString());
-		HUDController.Instance.DebugText.Add("[CAR BOARD] -> flip down OUT feature. Feature: " + ((PhysicalFeatures)physicalFeatures).ToString().ToString());
+		HUDController.Instance.DebugText.Add("[CAR BOARD] -> flip down OUT feature. Feature: " + ((PhysicalFeatures)physicalFeatures).ToString());
 
 		var flipcount = 0;
 
@@ -63,8 +63,8 @@ public class CardBoard {
 		{
 			if(!cardList[c].IsDown)
 			{
-				Debug.Log("[CAR BOARD] -> " + cardList[c].Name + " has feature " + physicalFeature.ToString() + " ? " + cardList[c].hasFeature((PhysicalFeatures)physicalFeature).ToString());
-				HUDController.Instance.DebugText.Add("[CAR BOARD] -> " + cardList[c].Name + " has feature " + physicalFeature.ToString() + " ? " + cardList[c].hasFeature((PhysicalFeatures)physicalFeature).ToString());
+				Debug.Log("[CAR BOARD] -> " + cardList[c].Name + " has feature " + physicalFeature.ToString() + " ? " + cardList[c].hasFeature(physicalFeature).ToString());
+				HUDController.Instance.DebugText.Add("[CAR BOARD] -> " + cardList[c].Name + " has feature " + physicalFeature.ToString() + " ? " + cardList[c].hasFeature(physicalFeature).ToString());
 			}
 
 			if(!cardList[c].IsDown && !cardList[c].hasFeature(physicalFeature)) {

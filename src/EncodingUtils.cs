@@ -7,8 +7,6 @@ using UnityEngine;
 
 public class EncodingUtils : MonoBehaviour
 {
-	private static MatchEvaluator ev;
-
 	public static string md5(string pass)
 	{
         MD5CryptoServiceProvider md5CryptoServiceProvider = new MD5CryptoServiceProvider();

@@ -103,8 +103,8 @@ public class EvleVioService : Session {
         WebService.Instance.RequestData(FillBaseURL(RequestType.GameCoinsRegister) + url,
             delegate(WWW www)
             {
-                Hashtable xml = JSONToHashtable(www.text);
-                Transaction = xml["transaction"].ToString();
+                Hashtable data = JSONToHashtable(www.text);
+                Transaction = data["transaction"].ToString();
 
                 if (LogLevel == NetworkLogLevel.Full)
                     Debug.Log("[Torrabex Center] -> GameCoinsRegister response: " + www.text);
@@ -121,8 +121,8 @@ public class EvleVioService : Session {
         WebService.Instance.RequestData(FillBaseURL(RequestType.GameCoinsDebit) + url,
             delegate(WWW www)
             {
-                Hashtable xml = JSONToHashtable(www.text);
-                UserBillingBalance = int.Parse(xml["coins"].ToString());
+                Hashtable data = JSONToHashtable(www.text);
+                UserBillingBalance = int.Parse(data["coins"].ToString());
 
                 if (LogLevel == NetworkLogLevel.Full)
                    Debug.Log("[Torrabex Center] -> GameCoinsDebit response: " + www.text);
@@ -138,8 +138,8 @@ public class EvleVioService : Session {
         WebService.Instance.RequestData(FillBaseURL(RequestType.BonusCoinsRegister) + url,
             delegate(WWW www)
             {
-                Hashtable xml = JSONToHashtable(www.text);
-                Transaction = xml["transaction"].ToString();
+                Hashtable data = JSONToHashtable(www.text);
+                Transaction = data["transaction"].ToString();
                 Debug.Log("[EvleVioService] -> Transaction register: " + Transaction);
 
                 if (LogLevel == NetworkLogLevel.Full)
@@ -157,8 +157,8 @@ public class EvleVioService : Session {
         WebService.Instance.RequestData(FillBaseURL(RequestType.BonusCoinsDebit) + url,
             delegate(WWW www)
             {
-                Hashtable xml = JSONToHashtable(www.text);
-                UserBillingBalance = int.Parse(xml["coins"].ToString());
+                Hashtable data = JSONToHashtable(www.text);
+                UserBillingBalance = int.Parse(data["coins"].ToString());
 
                 if (LogLevel == NetworkLogLevel.Full)
                     Debug.Log("[Torrabex Center] -> BonusCoinsDebit response: " + www.text);
@@ -423,9 +423,9 @@ public class EvleVioService : Session {
 
                 if (string.IsNullOrEmpty(www.error))
                 {
-                    Hashtable xml = JSONToHashtable(www.text);
+                    Hashtable data = JSONToHashtable(www.text);
                    
-                    Hashtable menu = xml["menu"] as Hashtable;
+                    Hashtable menu = data["menu"] as Hashtable;
 
                     foreach (Hashtable i in menu.Values)
                     {

@@ -633,7 +633,7 @@ public class HUDController : MonoBehaviour
     public void OnPlayersReady(params object[] args)
     {
         GameMechanics.addEventListener(GameMechanicsEvent.PLAYER_VICTORY, OnPlayerWin);
-        GameMechanics.Instance.players.Find(item => item.IsMine == true).addEventListener(PlayerEvent.CHANGED_STATE, OnPlayerChangeState);
+        GameMechanics.Instance.players.Find(item => item.IsMine).addEventListener(PlayerEvent.CHANGED_STATE, OnPlayerChangeState);
 
 
         GameMechanics.Instance.players.Find(item => item.IsMine == false).addEventListener(PlayerEvent.ANSWERED_QUESTION, OnPlayerAnsweredQuestion);

@@ -76,13 +76,13 @@ public class NetworkEvents : Photon.MonoBehaviour {
     /// </summary>
 	[RPC]
 	private void extraQuestion(string playerName){
-		Player obj = GameMechanics.Instance.players.Find(item => item.name == playerName);
+		Player player = GameMechanics.Instance.players.Find(item => item.name == playerName);
 		Player oponent = GameMechanics.Instance.players.Find(item => item.name != playerName);
 		
-		Debug.Log ("[NetworkEvents] -> Extra question " + obj.name);
+		Debug.Log ("[NetworkEvents] -> Extra question " + player.name);
 		//Declara que o player tem uma resposta extra e que está perguntando
-		obj.hasExtraQuestion = true;
-		obj.CurrentState = PlayerState.ASKING;
+		player.hasExtraQuestion = true;
+		player.CurrentState = PlayerState.ASKING;
 		//Declara que o outro player está esperando a pergunta.
 		oponent.CurrentState = PlayerState.WAITING_QUESTION;
 		
