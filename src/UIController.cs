@@ -870,7 +870,7 @@ public class UIController : MonoBehaviour
 			(data) => {
 
 				if (PlayerPrefs.GetInt(Constants.PlayerPrefsKey.SESSION) == 1)
-					EvleVioService.Instance.UserLogin (PlayerPrefs.GetString(Constants.PlayerPrefsKey.EMAIL), PlayerPrefs.GetString(Constants.PlayerPrefsKey.PASSWORD), true);
+					EvleVioService.Instance.AutoLogin ();
 				else
 					FSM.SendEvent ("OnNext");
 			}
